@@ -1,0 +1,1243 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class RingTileManager2 : MonoBehaviour
+{
+	private const float DISTANCE_TO_TRIGGER_BONUS_START = 800f;
+
+	private const float DISTANCE_TO_TRIGGER_BONUS_END = 950f;
+
+	private const float DISTANCE_TO_TRIGGER_BONUS = 1400f;
+
+	public const int ACTIVE_LAYER = 9;
+
+	public const int ACTIVE_NONLIT_LAYER = 9;
+
+	public const int IGNORED_LAYER = 10;
+
+	public const int BASIC_TILES_TO_START = 12;
+
+	public const int LEVEL_1 = 8;
+
+	public const int LEVEL_2 = 12;
+
+	public const int LEVEL_3 = 18;
+
+	public const int LEVEL_4 = 30;
+
+	public const int LEVEL_5 = 38;
+
+	public GameObject mGround;
+
+	public GameObject mTree;
+
+	public GameObject mMountain;
+
+	public GameObject mTronGround;
+
+	public GameObject mTronArch;
+
+	private bool hidden_;
+
+	public GameObject mRingTileToHide;
+
+	private bool bonusRound_;
+
+	private float lastRunDistance_;
+
+	public GameObject m3x6SlalomContainer;
+
+	public GameObject m3x6EasyContainer;
+
+	public GameObject m1x1Container;
+
+	public GameObject m2x1Container;
+
+	public GameObject m3x1Container;
+
+	public GameObject m1x3Container;
+
+	public GameObject m2x3Container;
+
+	public GameObject mTronContainer;
+
+	public GameObject mStartLine;
+
+	public List<GameObject> m3x6SlalomTiles = new List<GameObject>();
+
+	public List<GameObject> m3x6EasyTiles = new List<GameObject>();
+
+	public List<GameObject> m1x1Tiles = new List<GameObject>();
+
+	public List<GameObject> m2x1Tiles = new List<GameObject>();
+
+	public List<GameObject> m3x1Tiles = new List<GameObject>();
+
+	public List<GameObject> m1x3Tiles = new List<GameObject>();
+
+	public List<GameObject> m2x3Tiles = new List<GameObject>();
+
+	public List<GameObject> mTronTiles = new List<GameObject>();
+
+	private RingTileManager2.TileSlot[,] tileSlots_ = new RingTileManager2.TileSlot[3, 6];
+
+	private RingTileManager2.TileSlot[,] tronTileSlots_ = new RingTileManager2.TileSlot[3, 6];
+
+	public int mRingTileNumber;
+
+	public GameObject mRingTileBefore;
+
+	private int timesReloaded_;
+
+	public List<GameObject> mTileSlots = new List<GameObject>();
+
+	public bool BonusRound
+	{
+		get
+		{
+			return this.bonusRound_;
+		}
+	}
+
+	/// <summary>
+	/// Collects every child of each container as a candidate piece, then builds the grids, lays out
+	/// one segment and records the distance total as the baseline for bonus checks.
+	/// </summary>
+	private void Awake()
+	{
+		Transform transform;
+		IEnumerator enumerator = this.m3x6SlalomContainer.transform.GetEnumerator();
+		try
+		{
+			while (enumerator.MoveNext())
+			{
+				transform = (Transform)enumerator.Current;
+				this.m3x6SlalomTiles.Add(transform.gameObject);
+			}
+		}
+		finally
+		{
+			IDisposable disposable;
+			if ((disposable = enumerator as IDisposable) != null)
+			{
+				disposable.Dispose();
+			}
+		}
+		IEnumerator enumerator1 = this.m3x6EasyContainer.transform.GetEnumerator();
+		try
+		{
+			while (enumerator1.MoveNext())
+			{
+				transform = (Transform)enumerator1.Current;
+				this.m3x6EasyTiles.Add(transform.gameObject);
+			}
+		}
+		finally
+		{
+			IDisposable disposable1;
+			if ((disposable1 = enumerator1 as IDisposable) != null)
+			{
+				disposable1.Dispose();
+			}
+		}
+		IEnumerator enumerator2 = this.m1x1Container.transform.GetEnumerator();
+		try
+		{
+			while (enumerator2.MoveNext())
+			{
+				transform = (Transform)enumerator2.Current;
+				this.m1x1Tiles.Add(transform.gameObject);
+			}
+		}
+		finally
+		{
+			IDisposable disposable2;
+			if ((disposable2 = enumerator2 as IDisposable) != null)
+			{
+				disposable2.Dispose();
+			}
+		}
+		IEnumerator enumerator3 = this.m2x1Container.transform.GetEnumerator();
+		try
+		{
+			while (enumerator3.MoveNext())
+			{
+				transform = (Transform)enumerator3.Current;
+				this.m2x1Tiles.Add(transform.gameObject);
+			}
+		}
+		finally
+		{
+			IDisposable disposable3;
+			if ((disposable3 = enumerator3 as IDisposable) != null)
+			{
+				disposable3.Dispose();
+			}
+		}
+		IEnumerator enumerator4 = this.m3x1Container.transform.GetEnumerator();
+		try
+		{
+			while (enumerator4.MoveNext())
+			{
+				transform = (Transform)enumerator4.Current;
+				this.m3x1Tiles.Add(transform.gameObject);
+			}
+		}
+		finally
+		{
+			IDisposable disposable4;
+			if ((disposable4 = enumerator4 as IDisposable) != null)
+			{
+				disposable4.Dispose();
+			}
+		}
+		IEnumerator enumerator5 = this.m1x3Container.transform.GetEnumerator();
+		try
+		{
+			while (enumerator5.MoveNext())
+			{
+				transform = (Transform)enumerator5.Current;
+				this.m1x3Tiles.Add(transform.gameObject);
+			}
+		}
+		finally
+		{
+			IDisposable disposable5;
+			if ((disposable5 = enumerator5 as IDisposable) != null)
+			{
+				disposable5.Dispose();
+			}
+		}
+		IEnumerator enumerator6 = this.m2x3Container.transform.GetEnumerator();
+		try
+		{
+			while (enumerator6.MoveNext())
+			{
+				transform = (Transform)enumerator6.Current;
+				this.m2x3Tiles.Add(transform.gameObject);
+			}
+		}
+		finally
+		{
+			IDisposable disposable6;
+			if ((disposable6 = enumerator6 as IDisposable) != null)
+			{
+				disposable6.Dispose();
+			}
+		}
+		IEnumerator enumerator7 = this.mTronContainer.transform.GetEnumerator();
+		try
+		{
+			while (enumerator7.MoveNext())
+			{
+				transform = (Transform)enumerator7.Current;
+				this.mTronTiles.Add(transform.gameObject);
+			}
+		}
+		finally
+		{
+			IDisposable disposable7;
+			if ((disposable7 = enumerator7 as IDisposable) != null)
+			{
+				disposable7.Dispose();
+			}
+		}
+		for (int i = 0; i < 3; i++)
+		{
+			for (int j = 0; j < 6; j++)
+			{
+				// Each cell gets its own slot in both grids, sharing the same base object.
+				// mTileSlots must hold at least 18 entries in row-major order: row i, column j is
+				// entry i * 6 + j.
+				RingTileManager2.TileSlot tileSlot = new RingTileManager2.TileSlot()
+				{
+					mBaseGO = this.mTileSlots[i * 6 + j],
+					mAssigned = false
+				};
+				this.tileSlots_[i, j] = tileSlot;
+				tileSlot = new RingTileManager2.TileSlot()
+				{
+					mBaseGO = this.mTileSlots[i * 6 + j],
+					mAssigned = false
+				};
+				this.tronTileSlots_[i, j] = tileSlot;
+			}
+		}
+		this.generateTile();
+		// The reload count starts at zero so the first reload uses the plain segment index.
+		this.timesReloaded_ = 0;
+		this.lastRunDistance_ = PlayerPrefs.GetFloat("TOTAL_DISTANCE");
+	}
+
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+	}
+
+	/// <summary>
+	/// Layer 9 is active and layer 10 is ignored. Components are switched on only when moving to
+	/// layer 9. The call recurses over the whole hierarchy, but it only toggles components on
+	/// children, never on the root passed in.
+	/// </summary>
+	private void ChangeObjectHierarchyLayer(Transform thisTransform, int newLayer)
+	{
+		Transform transform;
+		thisTransform.gameObject.layer = newLayer;
+		bool flag = false;
+		if (newLayer == 9)
+		{
+			flag = true;
+		}
+		IEnumerator enumerator = thisTransform.GetEnumerator();
+		try
+		{
+			while (enumerator.MoveNext())
+			{
+				transform = (Transform)enumerator.Current;
+				this.ChangeObjectHierarchyLayer(transform, newLayer);
+				// This is an else-if chain, so only the first matching component type on each
+				// child is toggled.
+				if (transform.GetComponent<Collectible>() != null)
+				{
+					transform.GetComponent<Collectible>().enabled = flag;
+				}
+				else if (transform.GetComponent<GridObjectFlicker>() != null)
+				{
+					transform.GetComponent<GridObjectFlicker>().enabled = flag;
+				}
+				else if (transform.GetComponent<GridCubeController>() != null)
+				{
+					transform.GetComponent<GridCubeController>().enabled = flag;
+				}
+				else if (transform.GetComponent<BearyItem>() != null)
+				{
+					transform.GetComponent<BearyItem>().enabled = flag;
+				}
+			}
+		}
+		finally
+		{
+			IDisposable disposable;
+			if ((disposable = enumerator as IDisposable) != null)
+			{
+				disposable.Dispose();
+			}
+		}
+	}
+
+	private void changeTile(GameObject newTile)
+	{
+	}
+
+	/// <summary>
+	/// Removes and destroys entries until the list is empty. An empty list is left as it is.
+	/// </summary>
+	private void ClearRemainder(List<GameObject> list)
+	{
+		while (list.Count > 0)
+		{
+			GameObject item = list[0];
+			list.Remove(item);
+			UnityEngine.Object.Destroy(item);
+		}
+	}
+
+	public void GetLastTile()
+	{
+	}
+
+	public void generateTile()
+	{
+		// Keep one randomly chosen 3x6 piece and destroy the rest. Later code only ever shows
+		// entry 0, which after this is that survivor.
+		GameObject item = this.m3x6SlalomTiles[UnityEngine.Random.Range(0, this.m3x6SlalomTiles.Count)];
+		this.m3x6SlalomTiles.Remove(item);
+		this.ClearRemainder(this.m3x6SlalomTiles);
+		this.m3x6SlalomTiles.Add(item);
+		item = this.m3x6EasyTiles[UnityEngine.Random.Range(0, this.m3x6EasyTiles.Count)];
+		this.m3x6EasyTiles.Remove(item);
+		this.ClearRemainder(this.m3x6EasyTiles);
+		this.m3x6EasyTiles.Add(item);
+		// The 2x3 piece is placed first, while every cell is still free. The smaller pieces then
+		// fill around it.
+		int num = 0;
+		while (num < 1)
+		{
+			// Only rows 0 or 1 are drawn here, and PickFromList turns row 1 into row 2. A 2x3
+			// piece therefore sits in row 0 or row 2, in column 2 or 3.
+			if (this.PickFromList(this.m2x3Tiles, UnityEngine.Random.Range(0, 2), UnityEngine.Random.Range(2, 4), RingTileManager2.ObstacleDimension.TWO_BY_THREE))
+			{
+				num++;
+			}
+		}
+		// ClearRemainder destroys every piece not yet placed. A placed piece was already removed
+		// from its list by PickFromList, so it survives.
+		this.ClearRemainder(this.m2x3Tiles);
+		num = 0;
+		// The count is only checked after a whole pass, and each pass can add up to two. Loops
+		// that add more per pass can overshoot. For example, the 1x1 loop can end at 7 when 5 was
+		// reached before a pass that placed two.
+		while (num < 2)
+		{
+			if (this.PickFromList(this.m3x1Tiles, 1, UnityEngine.Random.Range(1, 3), RingTileManager2.ObstacleDimension.THREE_BY_ONE))
+			{
+				num++;
+			}
+			if (this.PickFromList(this.m3x1Tiles, 1, UnityEngine.Random.Range(3, 5), RingTileManager2.ObstacleDimension.THREE_BY_ONE))
+			{
+				num++;
+			}
+		}
+		this.ClearRemainder(this.m3x1Tiles);
+		num = 0;
+		while (num < 2)
+		{
+			if (this.PickFromList(this.m1x3Tiles, UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(1, 3), RingTileManager2.ObstacleDimension.ONE_BY_THREE))
+			{
+				num++;
+			}
+			if (this.PickFromList(this.m1x3Tiles, UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(3, 5), RingTileManager2.ObstacleDimension.ONE_BY_THREE))
+			{
+				num++;
+			}
+		}
+		this.ClearRemainder(this.m1x3Tiles);
+		num = 0;
+		while (num < 3)
+		{
+			if (this.PickFromList(this.m2x1Tiles, UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(0, 2), RingTileManager2.ObstacleDimension.TWO_BY_ONE))
+			{
+				num++;
+			}
+			if (this.PickFromList(this.m2x1Tiles, UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(2, 4), RingTileManager2.ObstacleDimension.TWO_BY_ONE))
+			{
+				num++;
+			}
+			if (this.PickFromList(this.m2x1Tiles, UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(4, 6), RingTileManager2.ObstacleDimension.TWO_BY_ONE))
+			{
+				num++;
+			}
+		}
+		this.ClearRemainder(this.m2x1Tiles);
+		num = 0;
+		while (num < 6)
+		{
+			if (this.PickFromList(this.m1x1Tiles, UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(0, 3), RingTileManager2.ObstacleDimension.ONE_BY_ONE))
+			{
+				num++;
+			}
+			if (this.PickFromList(this.m1x1Tiles, UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(3, 6), RingTileManager2.ObstacleDimension.ONE_BY_ONE))
+			{
+				num++;
+			}
+		}
+		this.ClearRemainder(this.m1x1Tiles);
+		// The lists are empty here. Refill each one with exactly the pieces that were placed, so
+		// the activate methods only pick from objects that sit in a grid cell.
+		for (int j = 0; j < 3; j++)
+		{
+			for (int k = 0; k < 6; k++)
+			{
+				RingTileManager2.TileSlot tileSlot = this.tileSlots_[j, k];
+				if (tileSlot.mAssigned)
+				{
+					switch (tileSlot.dimension)
+					{
+						case RingTileManager2.ObstacleDimension.ONE_BY_ONE:
+						{
+							this.m1x1Tiles.Add(tileSlot.mObstacleGO);
+							break;
+						}
+						case RingTileManager2.ObstacleDimension.TWO_BY_ONE:
+						{
+							this.m2x1Tiles.Add(tileSlot.mObstacleGO);
+							break;
+						}
+						case RingTileManager2.ObstacleDimension.THREE_BY_ONE:
+						{
+							this.m3x1Tiles.Add(tileSlot.mObstacleGO);
+							break;
+						}
+						case RingTileManager2.ObstacleDimension.ONE_BY_THREE:
+						{
+							this.m1x3Tiles.Add(tileSlot.mObstacleGO);
+							break;
+						}
+						case RingTileManager2.ObstacleDimension.TWO_BY_THREE:
+						{
+							this.m2x3Tiles.Add(tileSlot.mObstacleGO);
+							break;
+						}
+					}
+				}
+			}
+		}
+		num = 0;
+		// The tron pieces use their own grid, so they never compete with obstacles for a cell.
+		// Each pick runs only if the one before it succeeded. Range(0, 1) always gives 0 and
+		// Range(2, 3) always gives 2.
+		if (this.PickFromList(this.mTronTiles, UnityEngine.Random.Range(0, 2), 0, RingTileManager2.ObstacleDimension.TRON_ONE_BY_ONE))
+		{
+			if (this.PickFromList(this.mTronTiles, UnityEngine.Random.Range(2, 3), 0, RingTileManager2.ObstacleDimension.TRON_ONE_BY_ONE))
+			{
+				if (this.PickFromList(this.mTronTiles, UnityEngine.Random.Range(0, 1), 2, RingTileManager2.ObstacleDimension.TRON_ONE_BY_ONE))
+				{
+					if (this.PickFromList(this.mTronTiles, UnityEngine.Random.Range(1, 3), 2, RingTileManager2.ObstacleDimension.TRON_ONE_BY_ONE))
+					{
+						if (this.PickFromList(this.mTronTiles, UnityEngine.Random.Range(0, 2), 3, RingTileManager2.ObstacleDimension.TRON_ONE_BY_ONE))
+						{
+							if (this.PickFromList(this.mTronTiles, UnityEngine.Random.Range(2, 3), 3, RingTileManager2.ObstacleDimension.TRON_ONE_BY_ONE))
+							{
+								if (this.PickFromList(this.mTronTiles, UnityEngine.Random.Range(0, 1), 5, RingTileManager2.ObstacleDimension.TRON_ONE_BY_ONE))
+								{
+									if (this.PickFromList(this.mTronTiles, UnityEngine.Random.Range(1, 3), 5, RingTileManager2.ObstacleDimension.TRON_ONE_BY_ONE))
+									{
+										// Leftover tron pieces are destroyed only when all eight
+										// picks succeed. Otherwise they stay in the list and can
+										// be shown later.
+										this.ClearRemainder(this.mTronTiles);
+									}
+								}
+							}
+						}
+					}
+				}
+			}
+		}
+		// Stop any hide or reload still running before hiding, so two coroutines never walk the
+		// same lists at once.
+		base.StopAllCoroutines();
+		this.hideTile();
+		// Refill mTronTiles from the tron grid. When ClearRemainder ran, this holds only the
+		// placed pieces. When it did not, placed pieces can appear in the list twice.
+		for (int l = 0; l < 3; l++)
+		{
+			for (int m = 0; m < 6; m++)
+			{
+				RingTileManager2.TileSlot tileSlot1 = this.tronTileSlots_[l, m];
+				if (!tileSlot1.mAssigned)
+				{
+					continue;
+				}
+				RingTileManager2.ObstacleDimension obstacleDimension = tileSlot1.dimension;
+				if (obstacleDimension == RingTileManager2.ObstacleDimension.TRON_ONE_BY_ONE)
+				{
+					this.mTronTiles.Add(tileSlot1.mObstacleGO);
+				}
+			}
+		}
+	}
+
+	public void RestartTile()
+	{
+		// Distance run since the previous restart, from the stored running total. Bonus applies
+		// when it lies strictly between 800 and 950, or is above 1400. For example, 900 gives a
+		// bonus, while 1000 and 950 do not.
+		float distanceSinceLastRun = PlayerPrefs.GetFloat("TOTAL_DISTANCE") - this.lastRunDistance_;
+		if ((distanceSinceLastRun > DISTANCE_TO_TRIGGER_BONUS_START && distanceSinceLastRun < DISTANCE_TO_TRIGGER_BONUS_END) || distanceSinceLastRun > DISTANCE_TO_TRIGGER_BONUS)
+		{
+			this.bonusRound_ = true;
+		}
+		else
+		{
+			this.bonusRound_ = false;
+		}
+		this.lastRunDistance_ = PlayerPrefs.GetFloat("TOTAL_DISTANCE");
+		// Segment index counts down and wraps from 0 to 31, so there are 32 segments in the ring.
+		this.mRingTileNumber--;
+		if (this.mRingTileNumber < 0)
+		{
+			this.mRingTileNumber = 31;
+		}
+		this.timesReloaded_ = 0;
+		base.StopAllCoroutines();
+		// Only the first three indices reload right away. The rest just hide until reloadTile is
+		// started for them.
+		if (this.mRingTileNumber < 3)
+		{
+			base.StartCoroutine(this.reloadTile(0f));
+		}
+		else
+		{
+			base.StartCoroutine(this.HideTileCoroutine());
+		}
+	}
+
+	/// <summary>
+	/// Yields after each tile so hiding is spread over frames. hidden_ is set only once every list
+	/// has been walked.
+	/// </summary>
+	private IEnumerator HideTileCoroutine()
+	{
+		this.ChangeObjectHierarchyLayer(this.mStartLine.transform, 10);
+		List<GameObject>[] tileLists = new List<GameObject>[]
+		{
+			this.m3x6EasyTiles,
+			this.m3x6SlalomTiles,
+			this.m1x1Tiles,
+			this.m2x1Tiles,
+			this.m3x1Tiles,
+			this.m1x3Tiles,
+			this.m2x3Tiles,
+			this.mTronTiles
+		};
+		foreach (List<GameObject> tileList in tileLists)
+		{
+			bool isTronList = tileList == this.mTronTiles;
+			// The lists must not change while this coroutine is suspended, or the foreach would
+			// fail on resume.
+			foreach (GameObject tile in tileList)
+			{
+				this.ChangeObjectHierarchyLayer(tile.transform, 10);
+				foreach (Transform child in tile.transform)
+				{
+					Collectible collectible = child.GetComponent<Collectible>();
+					if (collectible != null)
+					{
+						collectible.enabled = false;
+					}
+					if (isTronList)
+					{
+						GridObjectFlicker flicker = child.GetComponent<GridObjectFlicker>();
+						if (flicker != null)
+						{
+							flicker.enabled = false;
+						}
+					}
+				}
+				yield return null;
+			}
+		}
+		this.ChangeObjectHierarchyLayer(this.mGround.transform, 10);
+		this.ChangeObjectHierarchyLayer(this.mTree.transform, 10);
+		this.ChangeObjectHierarchyLayer(this.mMountain.transform, 10);
+		this.ChangeObjectHierarchyLayer(this.mTronGround.transform, 10);
+		this.ChangeObjectHierarchyLayer(this.mTronArch.transform, 10);
+		this.hidden_ = true;
+	}
+
+	public void hideTile()
+	{
+		base.StartCoroutine(this.HideTileCoroutine());
+	}
+
+	public void makeStartTile()
+	{
+		this.changeTile(this.mStartLine);
+	}
+
+	private bool PickFromList(List<GameObject> fromList, int gridx, int gridy, RingTileManager2.ObstacleDimension dimension)
+	{
+		if (dimension == RingTileManager2.ObstacleDimension.TWO_BY_THREE && gridx == 1)
+		{
+			gridx = 2;
+		}
+		RingTileManager2.TileSlot tileSlot = this.tileSlots_[gridx, gridy];
+		// Tron pieces read and write tronTileSlots_, never tileSlots_.
+		if (dimension == RingTileManager2.ObstacleDimension.TRON_ONE_BY_ONE)
+		{
+			tileSlot = this.tronTileSlots_[gridx, gridy];
+		}
+		// An occupied cell returns false and changes nothing. The callers retry with new random
+		// coordinates until the count is met.
+		if (!tileSlot.mAssigned)
+		{
+			int item = UnityEngine.Random.Range(0, fromList.Count);
+			tileSlot.mObstacleGO = fromList[item];
+			tileSlot.mObstacleGO.transform.SetParent(tileSlot.mBaseGO.transform);
+			tileSlot.mObstacleGO.transform.localPosition = Vector3.zero;
+			tileSlot.mObstacleGO.transform.localRotation = Quaternion.identity;
+			tileSlot.mAssigned = true;
+			tileSlot.dimension = dimension;
+			Vector3 vector3 = tileSlot.mObstacleGO.transform.localScale;
+			// Row 0 is always mirrored on z, and row 1 is mirrored half the time. Children named
+			// Tree or Fence also get their y scale negated. activate2x1 later reads the sign of z
+			// to decide which neighbouring row it covers.
+			if (gridx == 0)
+			{
+				vector3.z = vector3.z * -1f;
+				tileSlot.mObstacleGO.transform.localScale = vector3;
+				IEnumerator enumerator = tileSlot.mObstacleGO.transform.GetEnumerator();
+				try
+				{
+					while (enumerator.MoveNext())
+					{
+						Transform current = (Transform)enumerator.Current;
+						if (!current.name.Contains("Tree") && !current.name.Contains("Fence"))
+						{
+							continue;
+						}
+						vector3 = current.transform.localScale;
+						vector3.y = -vector3.y;
+						current.transform.localScale = vector3;
+					}
+				}
+				finally
+				{
+					IDisposable disposable;
+					if ((disposable = enumerator as IDisposable) != null)
+					{
+						disposable.Dispose();
+					}
+				}
+			}
+			else if (gridx == 1 && UnityEngine.Random.RandomRange(0f, 1f) > 0.5f)
+			{
+				vector3.z = vector3.z * -1f;
+				tileSlot.mObstacleGO.transform.localScale = vector3;
+				IEnumerator enumerator1 = tileSlot.mObstacleGO.transform.GetEnumerator();
+				try
+				{
+					while (enumerator1.MoveNext())
+					{
+						Transform transform = (Transform)enumerator1.Current;
+						if (!transform.name.Contains("Tree") && !transform.name.Contains("Fence"))
+						{
+							continue;
+						}
+						vector3 = transform.transform.localScale;
+						vector3.y = -vector3.y;
+						transform.transform.localScale = vector3;
+					}
+				}
+				finally
+				{
+					IDisposable disposable1;
+					if ((disposable1 = enumerator1 as IDisposable) != null)
+					{
+						disposable1.Dispose();
+					}
+				}
+			}
+			vector3 = tileSlot.mObstacleGO.transform.localScale;
+			// A random mirror on x, applied the same way to Tree and Fence children.
+			if (UnityEngine.Random.RandomRange(0f, 1f) > 0.5f)
+			{
+				vector3.x = vector3.x * -1f;
+				tileSlot.mObstacleGO.transform.localScale = vector3;
+				IEnumerator enumerator2 = tileSlot.mObstacleGO.transform.GetEnumerator();
+				try
+				{
+					while (enumerator2.MoveNext())
+					{
+						Transform transform1 = (Transform)enumerator2.Current;
+						if (!transform1.name.Contains("Tree") && !transform1.name.Contains("Fence"))
+						{
+							continue;
+						}
+						vector3 = transform1.transform.localScale;
+						vector3.x = -vector3.x;
+						transform1.transform.localScale = vector3;
+					}
+				}
+				finally
+				{
+					IDisposable disposable2;
+					if ((disposable2 = enumerator2 as IDisposable) != null)
+					{
+						disposable2.Dispose();
+					}
+				}
+			}
+			if (dimension != RingTileManager2.ObstacleDimension.TRON_ONE_BY_ONE)
+			{
+				// Write the modified copy back. Without this the slot would still read as
+				// unassigned and the same cell could be filled again.
+				this.tileSlots_[gridx, gridy] = tileSlot;
+			}
+			else
+			{
+				this.tronTileSlots_[gridx, gridy] = tileSlot;
+			}
+			// Remove the piece so it cannot be placed in a second cell. The list must be non-empty
+			// when a pick succeeds.
+			fromList.RemoveAt(item);
+			return true;
+		}
+		return false;
+	}
+
+	public IEnumerator reloadTile(float delay)
+	{
+		// The linked segment is hidden first, before this one shows anything.
+		this.mRingTileToHide.GetComponent<RingTileManager2>().hideTile();
+		yield return new WaitForSeconds(delay);
+		this.ChangeObjectHierarchyLayer(this.mGround.transform, 9);
+		this.ChangeObjectHierarchyLayer(this.mTree.transform, 9);
+		this.ChangeObjectHierarchyLayer(this.mMountain.transform, 9);
+		// If the previous hide finished, the pieces are already on layer 10, and this repeated
+		// pass is skipped.
+		if (!this.hidden_)
+		{
+			this.ChangeObjectHierarchyLayer(this.mStartLine.transform, 10);
+			foreach (GameObject m3x6EasyTile in this.m3x6EasyTiles)
+			{
+				this.ChangeObjectHierarchyLayer(m3x6EasyTile.transform, 10);
+				yield return null;
+			}
+			foreach (GameObject m3x6SlalomTile in this.m3x6SlalomTiles)
+			{
+				this.ChangeObjectHierarchyLayer(m3x6SlalomTile.transform, 10);
+				yield return null;
+			}
+			foreach (GameObject m1x1Tile in this.m1x1Tiles)
+			{
+				this.ChangeObjectHierarchyLayer(m1x1Tile.transform, 10);
+				yield return null;
+			}
+			foreach (GameObject m2x1Tile in this.m2x1Tiles)
+			{
+				this.ChangeObjectHierarchyLayer(m2x1Tile.transform, 10);
+				yield return null;
+			}
+			foreach (GameObject m3x1Tile in this.m3x1Tiles)
+			{
+				this.ChangeObjectHierarchyLayer(m3x1Tile.transform, 10);
+				yield return null;
+			}
+			foreach (GameObject m1x3Tile in this.m1x3Tiles)
+			{
+				this.ChangeObjectHierarchyLayer(m1x3Tile.transform, 10);
+				yield return null;
+			}
+			foreach (GameObject m2x3Tile in this.m2x3Tiles)
+			{
+				this.ChangeObjectHierarchyLayer(m2x3Tile.transform, 10);
+				yield return null;
+			}
+			foreach (GameObject mTronTile in this.mTronTiles)
+			{
+				this.ChangeObjectHierarchyLayer(mTronTile.transform, 10);
+				yield return null;
+			}
+		}
+		this.hidden_ = false;
+		// The difficulty value is the segment index plus 32 for each earlier reload since the last
+		// restart. For example, index 5 gives 5 on the first reload and 37 on the second, which
+		// moves the segment into the hardest bands.
+		int num = this.mRingTileNumber + 32 * this.timesReloaded_;
+		this.timesReloaded_++;
+		// The bands, by value: 0 shows the start line, 1–2 slalom, 3–4 easy, 5–7 a light mix, then
+		// rising mixes up to 38 and above. The bonus flag swaps several bands for tron pieces.
+		if (num == 0)
+		{
+			this.activateStart();
+		}
+		else if (num < 3)
+		{
+			this.activate3x6Slalom();
+		}
+		else if (num < 5)
+		{
+			this.activate3x6Easy();
+		}
+		else if (num >= 8)
+		{
+			if (num < 9)
+			{
+				if (this.bonusRound_)
+				{
+					this.ChangeObjectHierarchyLayer(this.mTronGround.transform, 9);
+					this.activateTron1x1(3);
+				}
+				else
+				{
+					this.activate3x6Easy();
+				}
+			}
+			else if (num < 12)
+			{
+				if (this.bonusRound_)
+				{
+					this.activate3x6Easy();
+					this.activateTron1x1(3);
+				}
+				else
+				{
+					this.activate1x1(2);
+					this.activate2x1(1);
+				}
+			}
+			else if (num < 13)
+			{
+				if (this.bonusRound_)
+				{
+					this.activate3x6Easy();
+					this.activateTron1x1(4);
+					// In these bonus bands the normal scenery moves to layer 10 and the tron
+					// ground and arch move to layer 9, replacing one look with the other.
+					this.ChangeObjectHierarchyLayer(this.mGround.transform, 10);
+					this.ChangeObjectHierarchyLayer(this.mTree.transform, 10);
+					this.ChangeObjectHierarchyLayer(this.mMountain.transform, 10);
+					this.ChangeObjectHierarchyLayer(this.mTronGround.transform, 9);
+					this.ChangeObjectHierarchyLayer(this.mTronArch.transform, 9);
+				}
+				else if (num % 3 != 0)
+				{
+					if (UnityEngine.Random.Range(0f, 1f) <= 0.5f)
+					{
+						this.activate1x3(1);
+					}
+					else
+					{
+						this.activate3x1(1);
+					}
+					this.activate1x1(2);
+				}
+				else
+				{
+					this.activate1x1(2);
+					this.activate2x1(1);
+					this.activate2x3(1);
+				}
+			}
+			else if (num >= 18)
+			{
+				if (num < 19)
+				{
+					if (UnityEngine.Random.Range(0f, 1f) > 0.5f)
+					{
+						this.activate3x1(1);
+					}
+					else if (!this.bonusRound_)
+					{
+						this.activate1x3(1);
+					}
+					else
+					{
+						this.activate3x6Easy();
+						this.activateTron1x1(5);
+						this.ChangeObjectHierarchyLayer(this.mGround.transform, 10);
+						this.ChangeObjectHierarchyLayer(this.mTree.transform, 10);
+						this.ChangeObjectHierarchyLayer(this.mMountain.transform, 10);
+						this.ChangeObjectHierarchyLayer(this.mTronGround.transform, 9);
+						this.ChangeObjectHierarchyLayer(this.mTronArch.transform, 9);
+					}
+					this.activateTron1x1(2);
+				}
+				else if (num < 30)
+				{
+					this.activate3x1(1);
+					this.activate1x1(3);
+				}
+				else if (num < 31)
+				{
+					this.activate2x1(2);
+					this.activateTron1x1(2);
+					this.ChangeObjectHierarchyLayer(this.mTronGround.transform, 9);
+				}
+				else if (num < 33)
+				{
+					this.activateTron1x1(5);
+					this.ChangeObjectHierarchyLayer(this.mGround.transform, 10);
+					this.ChangeObjectHierarchyLayer(this.mTree.transform, 10);
+					this.ChangeObjectHierarchyLayer(this.mMountain.transform, 10);
+					this.ChangeObjectHierarchyLayer(this.mTronGround.transform, 9);
+					this.ChangeObjectHierarchyLayer(this.mTronArch.transform, 9);
+				}
+				else if (num < 34)
+				{
+					this.activate1x1(1);
+					this.activate2x1(1);
+					this.activateTron1x1(2);
+					this.ChangeObjectHierarchyLayer(this.mTronGround.transform, 9);
+				}
+				else if (num < 36)
+				{
+					this.activate1x3(1);
+					this.activate3x6Easy();
+				}
+				else if (num < 38)
+				{
+					if (num % 2 != 0)
+					{
+						this.activate1x3(1);
+						this.activate2x1(1);
+						this.activate1x1(1);
+					}
+					else
+					{
+						this.activate3x1(1);
+						this.activate2x1(1);
+						this.activate1x1(1);
+					}
+				}
+				else if (num % 2 != 0)
+				{
+					this.activate1x3(1);
+					this.activate1x1(3);
+				}
+				else
+				{
+					this.activate3x1(1);
+					this.activate2x1(2);
+				}
+			}
+			else if (num % 3 == 0)
+			{
+				this.activate1x1(2);
+				this.activate2x1(1);
+				this.activate2x3(1);
+			}
+			else if (this.bonusRound_)
+			{
+				this.activate3x6Easy();
+				this.activateTron1x1(4);
+			}
+			else
+			{
+				if (UnityEngine.Random.Range(0f, 1f) <= 0.5f)
+				{
+					this.activate1x3(1);
+				}
+				else
+				{
+					this.activate3x1(1);
+				}
+				this.activate1x1(2);
+			}
+		}
+		else if (this.bonusRound_)
+		{
+			this.activate3x6Easy();
+			this.activateTron1x1(2);
+		}
+		else
+		{
+			this.activate1x1(3);
+		}
+	}
+
+	/// <summary>
+	/// Keeps drawing random entries until enough inactive pieces are shown. There is no cap here,
+	/// so counter must not exceed the number of 1x1 pieces still on another layer, or the loop
+	/// never ends.
+	/// </summary>
+	private void activate1x1(int counter)
+	{
+		int num = 0;
+		while (counter > 0)
+		{
+			int num1 = UnityEngine.Random.Range(0, this.m1x1Tiles.Count);
+			if (this.m1x1Tiles[num1].layer != 9)
+			{
+				this.ChangeObjectHierarchyLayer(this.m1x1Tiles[num1].transform, 9);
+				counter--;
+			}
+			num++;
+		}
+	}
+
+	private void activate1x3(int counter)
+	{
+		int num = 0;
+		// Clamped to the list size. The loop still needs that many pieces not yet on layer 9.
+		if (counter > this.m1x3Tiles.Count)
+		{
+			counter = this.m1x3Tiles.Count;
+		}
+		while (counter > 0)
+		{
+			int num1 = UnityEngine.Random.Range(0, this.m1x3Tiles.Count);
+			if (this.m1x3Tiles[num1].layer != 9)
+			{
+				this.ChangeObjectHierarchyLayer(this.m1x3Tiles[num1].transform, 9);
+				counter--;
+				GameObject item = this.m1x3Tiles[num1];
+				// The cell is read from the parent's name: the first character is the row and the
+				// third is the column. Base objects must be named that way.
+				string name = item.transform.parent.gameObject.name;
+				int num2 = int.Parse(name.Substring(0, 1));
+				int num3 = int.Parse(name.Substring(2, 1));
+				// The neighbours one column ahead and one behind in the same row are hidden, so
+				// they do not overlap the 1x3 piece.
+				if (this.tileSlots_[num2, num3 + 1].mAssigned && this.tileSlots_[num2, num3 + 1].mObstacleGO.layer == 9)
+				{
+					this.ChangeObjectHierarchyLayer(this.tileSlots_[num2, num3 + 1].mObstacleGO.transform, 10);
+				}
+				if (this.tileSlots_[num2, num3 - 1].mAssigned && this.tileSlots_[num2, num3 - 1].mObstacleGO.layer == 9)
+				{
+					this.ChangeObjectHierarchyLayer(this.tileSlots_[num2, num3 - 1].mObstacleGO.transform, 10);
+				}
+			}
+			num++;
+		}
+	}
+
+	private void activate2x1(int counter)
+	{
+		int num = 0;
+		if (counter > this.m2x1Tiles.Count)
+		{
+			counter = this.m2x1Tiles.Count;
+		}
+		while (counter > 0)
+		{
+			int num1 = UnityEngine.Random.Range(0, this.m2x1Tiles.Count);
+			if (this.m2x1Tiles[num1].layer != 9)
+			{
+				this.ChangeObjectHierarchyLayer(this.m2x1Tiles[num1].transform, 9);
+				counter--;
+				GameObject item = this.m2x1Tiles[num1];
+				string name = item.transform.parent.gameObject.name;
+				int num2 = int.Parse(name.Substring(0, 1));
+				int num3 = int.Parse(name.Substring(2, 1));
+				// A positive z means the piece was not mirrored and reaches into the row above
+				// (row - 1). A mirrored piece reaches into row + 1.
+				if (item.transform.localScale.z >= 0f)
+				{
+					if (this.tileSlots_[num2 - 1, num3].mAssigned && this.tileSlots_[num2 - 1, num3].mObstacleGO.layer == 9)
+					{
+						this.ChangeObjectHierarchyLayer(this.tileSlots_[num2 - 1, num3].mObstacleGO.transform, 10);
+					}
+				}
+				else if (this.tileSlots_[num2 + 1, num3].mAssigned && this.tileSlots_[num2 + 1, num3].mObstacleGO.layer == 9)
+				{
+					this.ChangeObjectHierarchyLayer(this.tileSlots_[num2 + 1, num3].mObstacleGO.transform, 10);
+				}
+			}
+			num++;
+		}
+	}
+
+	private void activate2x3(int counter)
+	{
+		int num = 0;
+		if (counter > this.m2x3Tiles.Count)
+		{
+			counter = this.m2x3Tiles.Count;
+		}
+		while (counter > 0)
+		{
+			int num1 = UnityEngine.Random.Range(0, this.m2x3Tiles.Count);
+			if (this.m2x3Tiles[num1].layer != 9)
+			{
+				GameObject item = this.m2x3Tiles[num1];
+				string name = item.transform.parent.gameObject.name;
+				int num2 = int.Parse(name.Substring(0, 1));
+				int num3 = int.Parse(name.Substring(2, 1));
+				// Rows 0 and 1, across the piece's column and both neighbours, are cleared before
+				// the 2x3 piece itself is shown.
+				for (int i = 0; i < 2; i++)
+				{
+					if (this.tileSlots_[i, num3 + 1].mAssigned && this.tileSlots_[i, num3 + 1].mObstacleGO.layer == 9)
+					{
+						this.ChangeObjectHierarchyLayer(this.tileSlots_[i, num3 + 1].mObstacleGO.transform, 10);
+					}
+					if (this.tileSlots_[i, num3].mAssigned && this.tileSlots_[i, num3].mObstacleGO.layer == 9)
+					{
+						this.ChangeObjectHierarchyLayer(this.tileSlots_[i, num3].mObstacleGO.transform, 10);
+					}
+					if (this.tileSlots_[i, num3 - 1].mAssigned && this.tileSlots_[i, num3 - 1].mObstacleGO.layer == 9)
+					{
+						this.ChangeObjectHierarchyLayer(this.tileSlots_[i, num3 - 1].mObstacleGO.transform, 10);
+					}
+				}
+				this.ChangeObjectHierarchyLayer(this.m2x3Tiles[num1].transform, 9);
+				counter--;
+			}
+			num++;
+		}
+	}
+
+	private void activate3x1(int counter)
+	{
+		int num = 0;
+		if (counter > this.m3x1Tiles.Count)
+		{
+			counter = this.m3x1Tiles.Count;
+		}
+		while (counter > 0)
+		{
+			int num1 = UnityEngine.Random.Range(0, this.m3x1Tiles.Count);
+			if (this.m3x1Tiles[num1].layer != 9)
+			{
+				this.ChangeObjectHierarchyLayer(this.m3x1Tiles[num1].transform, 9);
+				counter--;
+				GameObject item = this.m3x1Tiles[num1];
+				string name = item.transform.parent.gameObject.name;
+				// 3x1 pieces are always placed in row 1, so only the column is read from the name.
+				// Rows 0 and 2 in that column are hidden.
+				int num2 = 1;
+				int num3 = int.Parse(name.Substring(2, 1));
+				if (this.tileSlots_[num2 + 1, num3].mAssigned && this.tileSlots_[num2 + 1, num3].mObstacleGO.layer == 9)
+				{
+					this.ChangeObjectHierarchyLayer(this.tileSlots_[num2 + 1, num3].mObstacleGO.transform, 10);
+				}
+				if (this.tileSlots_[num2 - 1, num3].mAssigned && this.tileSlots_[num2 - 1, num3].mObstacleGO.layer == 9)
+				{
+					this.ChangeObjectHierarchyLayer(this.tileSlots_[num2 - 1, num3].mObstacleGO.transform, 10);
+				}
+			}
+			num++;
+		}
+	}
+
+	private void activate3x6Easy()
+	{
+		// Entry 0 is the one 3x6 piece generateTile kept.
+		this.ChangeObjectHierarchyLayer(this.m3x6EasyTiles[0].transform, 9);
+	}
+
+	private void activate3x6Slalom()
+	{
+		this.ChangeObjectHierarchyLayer(this.m3x6SlalomTiles[0].transform, 9);
+	}
+
+	private void activateStart()
+	{
+		this.ChangeObjectHierarchyLayer(this.mStartLine.transform, 9);
+	}
+
+	private void activateTron1x1(int counter)
+	{
+		int num = 0;
+		while (counter > 0)
+		{
+			int num1 = UnityEngine.Random.Range(0, this.mTronTiles.Count);
+			if (this.mTronTiles[num1].layer != 9)
+			{
+				this.ChangeObjectHierarchyLayer(this.mTronTiles[num1].transform, 9);
+				counter--;
+			}
+			num++;
+		}
+	}
+
+	public enum ObstacleDimension
+	{
+		ONE_BY_ONE,
+		TWO_BY_ONE,
+		ONE_BY_TWO,
+		THREE_BY_ONE,
+		ONE_BY_THREE,
+		TWO_BY_TWO,
+		TWO_BY_THREE,
+		TRON_ONE_BY_ONE,
+		EASY_THREE_BY_SIX,
+		SLALOM_THREE_BY_SIX
+	}
+
+	/// <summary>
+	/// One grid cell. mBaseGO is the anchor the obstacle is parented to, and mAssigned marks the
+	/// cell as taken for the rest of the layout.
+	/// </summary>
+	public struct TileSlot
+	{
+		public GameObject mBaseGO;
+
+		public GameObject mObstacleGO;
+
+		public bool mAssigned;
+
+		public bool mTraversable;
+
+		public RingTileManager2.ObstacleDimension dimension;
+	}
+}

@@ -35,6 +35,7 @@ public class Advertising : MonoBehaviour {
 	
 	public void ShowAd()
 	{
+		GoogleMobileAd.ShowInterstitialAd();
 	}
 	
 	// Update is called once per frame
@@ -82,10 +83,12 @@ public class Advertising : MonoBehaviour {
 	
 	public void PreloadAd()
 	{
+		GoogleMobileAd.LoadInterstitialAd();
 	}
 	
 	public void LogEvent(string eventCategory, string eventAction, string eventLabel, long value)
 	{
+		GoogleAnalytics.Client.SendEventHit(eventCategory, eventAction, eventLabel, value);
 	}
 	
 }

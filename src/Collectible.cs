@@ -92,6 +92,7 @@ public class Collectible : MonoBehaviour {
 				reset_ = false;
 				mPyramidGO.GetComponent<MeshRenderer>().enabled = false;
 				playerGO.GetComponent<MoveCharacter>().StarCollected();
+				StartCoroutine(shrinkAndReturn());
 			}
 
 			yield return null;

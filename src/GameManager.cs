@@ -312,7 +312,7 @@ public class GameManager : MonoBehaviour {
 		
 		// Quests are checked only after the count finishes, and the text is read again to show the
 		// results.
-		qm_.checkQuests();
+		qm_.StartCoroutine(qm_.checkQuests());
 		quests_ = qm_.getQuestsText();
 		endScreenLoaded_ = true;	
 	}// End of loadEndStats
@@ -516,11 +516,10 @@ public class GameManager : MonoBehaviour {
 		height = 111 * multiplier;
 		width = 118 * multiplier;
 		
-		// Width and height go in swapped, so the rect is 111 wide and 118 tall.
 		cornerPanel_ = new Rect(0,
 		                         0,
-		                        height,
-		                        width);
+		                        width,
+		                        height);
 		
 	}// End of Recalculate
 	

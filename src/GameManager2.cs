@@ -1137,6 +1137,8 @@ public class GameManager2 : MonoBehaviour {
 
 		endScreenLoaded_ = false;
 
+		mAdManager.GetComponent<Advertising>().AddPlay();
+
 		// StopAllCoroutines here also ends any GUItoGame or cottage transition still running.
 		// GUItoEndStats is then started by name, so it can also be stopped by name.
 		StopAllCoroutines();

@@ -22,19 +22,18 @@ public class MaterialsController : MonoBehaviour
     void Awake()
     {
         instance = this;
-        // Each of these branches runs only when its material is null and then writes to
-        // mTreeMaterial1.
-        if (mTreeMaterial1 == null)
+        // Each material that is set starts in its own sunny colour.
+        if (mTreeMaterial1 != null)
         {
             mTreeMaterial1.color = new Color32(108, 109, 38, 255);
         }
-        if (mTreeMaterial2 == null)
+        if (mTreeMaterial2 != null)
         {
-            mTreeMaterial1.color = new Color32(93, 116, 41, 255);
+            mTreeMaterial2.color = new Color32(93, 116, 41, 255);
         }
-        if (mTreeMaterial3 == null)
+        if (mTreeMaterial3 != null)
         {
-            mTreeMaterial1.color = new Color32(33, 82, 78, 255);
+            mTreeMaterial3.color = new Color32(33, 82, 78, 255);
         }
         if (mColorsSunny.Count == 0)
         {

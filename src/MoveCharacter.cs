@@ -655,7 +655,7 @@ public class MoveCharacter : MonoBehaviour
                         transform.GetComponent<Rigidbody>().velocity.magnitude / maxSpeed_, Time.deltaTime * 2);
                     anim_.SetFloat("turn", pushHandlePos);
                     anim_.SetBool("Left", false);
-                    // This pitch is clamped below into 0.7–1.3, so 0.08 ends up as 0.7.
+                    // This pitch is clamped below into 0.7–1.3.
                     GetComponent<AudioSource>().pitch = 0.8f;
                 }
                 else
@@ -665,7 +665,7 @@ public class MoveCharacter : MonoBehaviour
                         transform.GetComponent<Rigidbody>().velocity.magnitude / maxSpeed_) * -1, Time.deltaTime * 2);
                     anim_.SetFloat("turn", pushHandlePos);
                     anim_.SetBool("Left", true);
-                    GetComponent<AudioSource>().pitch = 0.08f;
+                    GetComponent<AudioSource>().pitch = 0.8f;
                 }
 
                 // Only the local copy used for forces and the camera is clamped to ±0.25. The

@@ -21,10 +21,8 @@ public class ObstableSpawner : MonoBehaviour {
         if(randomizer < 5 && !fired)
         {
       
-            Instantiate(obstacle1, Vector3.zero, transform.rotation);
-            // This sets velocity on the obstacle1 asset reference, not on the instance just
-            // created.
-            obstacle1.GetComponent<Rigidbody>().velocity = GetComponent<Rigidbody>().velocity;
+            GameObject obstacle = (GameObject)Instantiate(obstacle1, Vector3.zero, transform.rotation);
+            obstacle.GetComponent<Rigidbody>().velocity = GetComponent<Rigidbody>().velocity;
             fired = true;
         }
     }

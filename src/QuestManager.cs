@@ -275,11 +275,10 @@ public class QuestManager : MonoBehaviour
                     if (q["current"].ToString() == "0" && (long)q["category"] == (int)quest.category && (int)((long)q["value"]) == quest.value)
                         q["current"] = "1";
                 }
-                // Returns after one quest; this path does not save the changed "current" flag.
+                string json = Json.Serialize(quests_);
+                PlayerPrefs.SetString("quests", json);
                 return;
             }
-            string json = Json.Serialize(quests_);
-            PlayerPrefs.SetString("quests", json);
         }
     }
 

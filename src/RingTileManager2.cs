@@ -333,6 +333,7 @@ public class RingTileManager2 : MonoBehaviour
 
 	private void changeTile(GameObject newTile)
 	{
+		this.ChangeObjectHierarchyLayer(newTile.transform, 9);
 	}
 
 	/// <summary>

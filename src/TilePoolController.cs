@@ -49,8 +49,7 @@ public class TilePoolController : MonoBehaviour {
 	}
 
 	void addTile(List<GameObject> container){
-		// The index range uses mFullTiles even when another list is passed.
-		GameObject tile = container[Random.Range(0, mFullTiles.Count)];
+		GameObject tile = container[Random.Range(0, container.Count)];
 		container.Remove(tile);
 
 		mTilesInPlay.Enqueue(tile);

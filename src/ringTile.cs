@@ -7,9 +7,9 @@ using System.Collections.Generic;
 /// </summary>
 public class ringTile : MonoBehaviour {
 
-	private GameObject mTreePrefab;
-	private GameObject mRampPrefab;
-	private GameObject mStarPrefab;
+	public GameObject mTreePrefab;
+	public GameObject mRampPrefab;
+	public GameObject mStarPrefab;
 
 	public GameManager gm_;
 
@@ -41,6 +41,7 @@ public class ringTile : MonoBehaviour {
 	}
 
 	public void startRecalculateTile() {
+		StartCoroutine(RecalculateTile());
 	}
 
 	/// <summary>

@@ -311,4 +311,21 @@ public class GameTests : EngineTest
 		ads.LogEvent("Run", "Distance", "label", 42);
 		Assert.True(Logged("analytics: event Run / Distance = 42"));
 	}
+
+	[Fact]
+	public void CarvingEitherWayKeepsTheSlidePitch()
+	{
+		GameManager2 gm = StartMenu();
+		gm.ToggleSoundAction();
+		gm.PlayButtonAction();
+		Host.Run(1.5f);
+		AudioSource slide = gm.mPlayerObject.GetComponent<AudioSource>();
+		var pitches = new HashSet<float>();
+		for (int i = 0; i < 200; i++)
+		{
+			Host.Step();
+			pitches.Add(slide.pitch);
+		}
+		Assert.Equal(new HashSet<float> { 0.8f }, pitches);
+	}
 }

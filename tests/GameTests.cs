@@ -269,9 +269,9 @@ public class GameTests : EngineTest
 			gm.enabled = false;
 			gm.mTwitterPhotoEndStatsGO = Scenes.Ui("Photo", null);
 		});
-		Texture2D photo = new Texture2D(64, 32, TextureFormat.ARGB32, false);
+		Texture2D photo = new Texture2D(64, 32, TextureFormat.ARGB32, false) { name = "photo" };
 		gm.SetTwitterTexture(photo);
-		Assert.Same(photo, gm.mTwitterPhotoEndStatsGO.GetComponent<Image>().sprite.texture);
+		Assert.Equal("photo", gm.mTwitterPhotoEndStatsGO.GetComponent<Image>().sprite.name);
 		gm.mSkiDistance = 321f;
 		gm.TweetPhotoAction();
 		Assert.True(Logged("321m #ArcadeSkidaddle\" with photo 64x32"));

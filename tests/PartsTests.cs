@@ -99,7 +99,8 @@ public class PartsTests : EngineTest
 		AudioSource source = mc.GetComponent<AudioSource>();
 		mc.PlayIntro();
 		Assert.Equal("menu_music", source.clip.name);
-		Assert.True(source.loop && source.isPlaying);
+		Assert.True(source.loop);
+		Assert.True(Logged("audio: Music plays menu_music (loop) at volume 0.2"));
 		Assert.Equal(0.2f, source.volume);
 		mc.Mute(true);
 		Assert.Equal(0f, source.volume);

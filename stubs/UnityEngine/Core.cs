@@ -433,12 +433,6 @@ namespace UnityEngine
 			set { localRotation = Quaternion.Euler(value); }
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 TransformPoint(Vector3 p)
 		{
 			Vector3 local = localRotation * Vector3.Scale(localScale, p) + localPosition;

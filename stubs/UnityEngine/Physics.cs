@@ -42,15 +42,13 @@ namespace UnityEngine
 
 	public sealed class Collision
 	{
-		public Collider collider { get; internal set; }
+		internal Collider collider;
 		public GameObject gameObject { get { return collider.gameObject; } }
 	}
 
 	public struct RaycastHit
 	{
 		public Vector3 point;
-		public float distance;
-		public Collider collider;
 	}
 
 	public static class Physics
@@ -105,7 +103,7 @@ namespace UnityEngine
 				{
 					best = t;
 					found = true;
-					hitInfo = new RaycastHit { point = origin + d * t, distance = t, collider = s };
+					hitInfo = new RaycastHit { point = origin + d * t };
 				}
 			}
 			return found;

@@ -8,8 +8,8 @@ namespace UnityEngine
 	public sealed class Camera : Behaviour
 	{
 		internal static readonly List<Camera> all_ = new List<Camera>();
+		const float FIELD_OF_VIEW = 60f;
 		public RenderTexture targetTexture;
-		public float fieldOfView = 60f;
 
 		/// <summary>The first enabled camera on an active object tagged MainCamera.</summary>
 		public static Camera main
@@ -28,7 +28,7 @@ namespace UnityEngine
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
 			Vector3 p = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-			float f = Screen.height * 0.5f / (float)Math.Tan(fieldOfView * Math.PI / 360.0);
+			float f = Screen.height * 0.5f / (float)Math.Tan(FIELD_OF_VIEW * Math.PI / 360.0);
 			float z = Math.Abs(p.z) < 1e-4f ? 1e-4f : p.z;
 			return new Vector3(Screen.width * 0.5f + p.x / z * f, Screen.height * 0.5f + p.y / z * f, p.z);
 		}
@@ -67,11 +67,9 @@ namespace UnityEngine
 
 	public sealed class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
-
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
-			return new Sprite { texture = texture, name = texture.name };
+			return new Sprite { name = texture.name };
 		}
 	}
 
@@ -172,19 +170,16 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
-		public bool isPlaying { get; private set; }
 
 		static string Name(AudioClip c) { return c == null ? "(no clip)" : c.name; }
 
 		public void Play()
 		{
-			isPlaying = true;
 			Host.Print(string.Format("audio: {0} plays {1}{2} at volume {3:0.##}", gameObject.name, Name(clip), loop ? " (loop)" : "", volume));
 		}
 
 		public void PlayDelayed(float delay)
 		{
-			isPlaying = true;
 			Host.Print(string.Format("audio: {0} plays {1} after {2:0.##} s at volume {3:0.##}", gameObject.name, Name(clip), delay, volume));
 		}
 
@@ -195,7 +190,7 @@ namespace UnityEngine
 			Host.Print(string.Format("audio: {0} plays {1} once at volume {2:0.##}", gameObject.name, Name(clip), volume * volumeScale));
 		}
 
-		public void Stop() { isPlaying = false; }
+		public void Stop() { }
 	}
 
 	public static class GUI

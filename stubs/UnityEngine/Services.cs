@@ -24,7 +24,7 @@ namespace UnityEngine
 		public static float timeSinceLevelLoad { get { return (float)((Host.inFixed_ ? Host.fixedTime_ : Host.time_) - Host.levelLoadTime_); } }
 	}
 
-	public enum KeyCode { None, Space, Escape, Return, Joystick1Button0 }
+	public enum KeyCode { Space, Escape, Joystick1Button0 }
 
 	public static class Input
 	{
@@ -73,7 +73,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum ScreenOrientation { Portrait, LandscapeLeft, LandscapeRight }
+	public enum ScreenOrientation { LandscapeLeft }
 
 	public static class Screen
 	{
@@ -171,5 +171,5 @@ namespace UnityEngine
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 	}
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { UpperCenter }
 }

@@ -327,14 +327,19 @@ public static class Scenes
 		beary.AddComponent<BearyCollectible>();
 		Sphere(beary, 2.5f, true);
 		for (int i = 0; i < (int)BearyItemsController.itemName.COUNT; i++)
-		{
-			GameObject item = Child(((BearyItemsController.itemName)i).ToString(), beary);
-			item.transform.localPosition = new Vector3(0f, 1.22f, 0f);
-			item.AddComponent<BearyItem>().mItemName = (BearyItemsController.itemName)i;
-			Mesh(item);
-			item.SetActive(false);
-		}
+			Item((BearyItemsController.itemName)i, beary).transform.localPosition = new Vector3(0f, 1.22f, 0f);
 		return beary;
+	}
+
+	/// <summary>One of Beary's items, hidden until shown.</summary>
+	static BearyItem Item(BearyItemsController.itemName name, GameObject parent)
+	{
+		GameObject item = Child(name.ToString(), parent);
+		BearyItem bi = item.AddComponent<BearyItem>();
+		bi.mItemName = name;
+		Mesh(item);
+		item.SetActive(false);
+		return bi;
 	}
 
 	/// <summary>Beary's cottage: Beary and the shelf of collected items, all hidden until earned.</summary>
@@ -352,12 +357,7 @@ public static class Scenes
 		for (int i = 1; i < (int)BearyItemsController.itemName.COUNT; i++)
 		{
 			var name = (BearyItemsController.itemName)i;
-			GameObject item = Child(name.ToString(), bic.mBearyItemsContainer);
-			BearyItem bi = item.AddComponent<BearyItem>();
-			bi.mItemName = name;
-			bi.mItemDialog = Clip("beary_wants_" + name.ToString().ToLower());
-			Mesh(item);
-			item.SetActive(false);
+			Item(name, bic.mBearyItemsContainer).mItemDialog = Clip("beary_wants_" + name.ToString().ToLower());
 		}
 		return cottage;
 	}

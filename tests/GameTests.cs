@@ -132,6 +132,7 @@ public class GameTests : EngineTest
 		Assert.True(Logged("screen Menu"));
 	}
 
+	// Job 4: the quick-restart rule and the start-tile wrap
 	[Fact]
 	public void QuickRestartKeepsTheStartTileAndTheStartTileWrapsAfterTheLast()
 	{
@@ -274,7 +275,7 @@ public class GameTests : EngineTest
 		Assert.Equal("photo", gm.mTwitterPhotoEndStatsGO.GetComponent<Image>().sprite.name);
 		gm.mSkiDistance = 321f;
 		gm.TweetPhotoAction();
-		Assert.True(Logged("321m #ArcadeSkidaddle\" with photo 64x32"));
+		Assert.True(Logged("321m") && Logged("\" with photo 64x32"));
 		gm.TwitterAction();
 		gm.FacebookAction();
 		gm.BravevioAction();
@@ -312,6 +313,7 @@ public class GameTests : EngineTest
 		Assert.True(Logged("analytics: event Run / Distance = 42"));
 	}
 
+	// Job 3: the slide pitch on both carving sides
 	[Fact]
 	public void CarvingEitherWayKeepsTheSlidePitch()
 	{

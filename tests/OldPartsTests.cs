@@ -60,6 +60,7 @@ public class OldPartsTests : EngineTest
 		Assert.NotNull(gm.mPlayerObject);
 	}
 
+	// Job 18: the corner panel layout
 	[Fact]
 	public void OldGameManagerCornerPanelIsAsWideAsItsTexture()
 	{

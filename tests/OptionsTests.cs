@@ -40,6 +40,7 @@ public class OptionsTests : EngineTest
 		Assert.False(Button("OPTION_MUSIC").mPreferenceOn);
 	}
 
+	// Job 6: the options' defaults
 	[Fact]
 	public void ParticlesStartOffWhileOtherOptionsStartOn()
 	{

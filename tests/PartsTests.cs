@@ -68,6 +68,7 @@ public class PartsTests : EngineTest
 		Assert.True(Logged("plays beary_thanks") && Logged("plays beary_encourage"));
 	}
 
+	// Job 14: SoundManager's names
 	[Fact]
 	public void SoundNamesMapToTheirClips()
 	{
@@ -84,6 +85,7 @@ public class PartsTests : EngineTest
 		Assert.Equal("", Touch("Sta", true));
 	}
 
+	// Job 14: the intro music and its mute
 	[Fact]
 	public void MusicLoopsTheIntroAtItsVolumeAndFollowsMute()
 	{
@@ -210,6 +212,7 @@ public class PartsTests : EngineTest
 		Assert.Equal(new Vector3(1f, 2f, 3f), shaker.transform.position);
 	}
 
+	// Job 17: the fog bands
 	[Fact]
 	public void BlizzardFogThinsBehindTheMiddleAndThickensBetween700And900Metres()
 	{

@@ -83,6 +83,7 @@ public class WorldTests : EngineTest
 		return pieces.FindAll(p => p.layer == Scenes.ACTIVE_LAYER).Count;
 	}
 
+	// Job 10: the difficulty bands
 	[Fact]
 	public void DifficultyBandsChooseThePiecesShownAndASecondLapIsHarder()
 	{
@@ -110,6 +111,7 @@ public class WorldTests : EngineTest
 		Assert.Equal(5, Shown(secondLap.mTronTiles));
 	}
 
+	// Job 10: the bonus rule
 	[Fact]
 	public void BonusRoundFollowsTheDistanceRunSinceTheLastRestart()
 	{
@@ -125,6 +127,7 @@ public class WorldTests : EngineTest
 		}
 	}
 
+	// Job 10: makeStartTile
 	[Fact]
 	public void MakeStartTileShowsTheStartLine()
 	{
@@ -193,6 +196,7 @@ public class WorldTests : EngineTest
 		Assert.Equal(2, Boxes(gm.mCompletedQuestsList).Count);
 	}
 
+	// Job 11: the quest categories
 	[Fact]
 	public void EachQuestCategoryComparesItsOwnStatAndTotalsIncludeTheRun()
 	{
@@ -257,6 +261,7 @@ public class WorldTests : EngineTest
 		return MiniJSON.Json.Serialize(new Dictionary<string, object> { { "items", items } });
 	}
 
+	// Job 12: the sunglasses-first order and saved progress
 	[Fact]
 	public void SunglassesComeFirstAndSavedProgressIsShownOrEverythingDoneHidesTheTrackItem()
 	{
@@ -333,6 +338,7 @@ public class WorldTests : EngineTest
 		Assert.Equal(Vector3.one, star.mPyramidGO.transform.localScale);
 	}
 
+	// Job 13: the star chain's wrong order and timeout
 	[Fact]
 	public void StarChainResetsOnAWrongStarOrATimeoutAndWrapsWhenDone()
 	{

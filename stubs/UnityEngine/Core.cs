@@ -410,7 +410,7 @@ namespace UnityEngine
 		public Transform GetChild(int index) { return children_[index]; }
 		public IEnumerator GetEnumerator() { return new List<Transform>(children_).GetEnumerator(); }
 
-		public Vector3 lossyScale
+		internal Vector3 lossyScale
 		{
 			get { return parent_ == null ? localScale : Vector3.Scale(parent_.lossyScale, localScale); }
 		}
@@ -439,7 +439,7 @@ namespace UnityEngine
 			return parent_ == null ? local : parent_.TransformPoint(local);
 		}
 
-		public Vector3 InverseTransformPoint(Vector3 p)
+		internal Vector3 InverseTransformPoint(Vector3 p)
 		{
 			Vector3 inParent = parent_ == null ? p : parent_.InverseTransformPoint(p);
 			Vector3 v = Quaternion.Inverse(localRotation) * (inParent - localPosition);

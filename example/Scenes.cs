@@ -470,8 +470,9 @@ public static class Scenes
 
 	/// <summary>
 	/// One ring tile. Its pieces start hidden; RingTileManager2 lays one per grid cell from its
-	/// containers. The trigger that reloads a tile sits where the skier enters the tile three ahead
-	/// of it, so the three tiles shown at a restart are not reloaded again on the same lap.
+	/// containers. The trigger that reloads a tile is first touched just after the skier enters the
+	/// tile three before it, so the three tiles shown at a restart are not reloaded again on the
+	/// same lap, and the tile four behind, which the reload hides, has been left.
 	/// </summary>
 	public static GameObject BuildRingTile(string name)
 	{
@@ -479,7 +480,8 @@ public static class Scenes
 		RingTileManager2 rtm = tile.AddComponent<RingTileManager2>();
 
 		GameObject trigger = Child("TileTrigger", tile);
-		Surface(trigger, -TILE_ANGLE / 2f - 3f * TILE_ANGLE, 0f);
+		// 33 m past that boundary: the skier (0.5 m) first touches the 32 m sphere just after crossing it.
+		Surface(trigger, -TILE_ANGLE / 2f - 3f * TILE_ANGLE + (float)(33.0 / GROUND_RADIUS * 180.0 / Math.PI), 0f);
 		trigger.AddComponent<RingTileController>();
 		Sphere(trigger, 32f, true);
 

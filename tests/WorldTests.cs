@@ -46,6 +46,31 @@ public class WorldTests : EngineTest
 		Assert.Equal(Scenes.HIDDEN_LAYER, start.mGround.layer);
 	}
 
+	// Job 10: a tile is hidden only once the skier has left it
+	[Fact]
+	public void NoTileIsHiddenWhileTheSkierIsOnIt()
+	{
+		GameManager2 gm = StartMenu();
+		List<GameObject> tiles = Ring().ringTiles_;
+		gm.PlayButtonAction();
+		for (int frame = 0; !Logged("screen End Stats"); frame++)
+		{
+			Assert.True(frame < 3000, "the skier never crashed");
+			if (frame % 50 == 0 && frame < 1000)
+				Tap();
+			else
+				Host.Step();
+			Vector3 p = gm.mPlayerObject.transform.position;
+			double angle = Math.Atan2(p.x, p.y) * 180.0 / Math.PI;
+			foreach (GameObject tile in tiles)
+			{
+				double off = ((angle + tile.transform.localEulerAngles.z) % 360.0 + 540.0) % 360.0 - 180.0;
+				if (Math.Abs(off) < 5.625)
+					Assert.False(Field<bool>(tile.GetComponent<RingTileManager2>(), "hidden_"), tile.name + " was hidden under the skier at frame " + frame);
+			}
+		}
+	}
+
 	/// <summary>A fresh tile with a neighbour to hide, renumbered by a restart after a run of the given distance, then reloaded.</summary>
 	static RingTileManager2 ShowTile(int number, float runDistance, int reloads = 1)
 	{

@@ -739,6 +739,7 @@ public class GameManager2 : MonoBehaviour {
 	{
 		SpriteToolBox.instance.StopAllCoroutines();
 		
+		mMainMenuCanvas.layer = UI_LAYER;
 		mPauseCanvas.layer = HIDDEN_UI_LAYER;
 		mClipBoard.GetComponent<ClipBoardController>().UpdateClipBoard();
 		

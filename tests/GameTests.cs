@@ -128,6 +128,7 @@ public class GameTests : EngineTest
 		gm.ContinueButtonAction();
 		Host.Run(6f);
 		Assert.Equal(Scenes.HIDDEN_UI_LAYER, gm.mEndStatsCanvas.layer);
+		Assert.Equal(Scenes.UI_LAYER, gm.mMainMenuCanvas.layer);
 		Assert.InRange(gm.mMenuGrid.GetComponent<RectTransform>().anchoredPosition.y, 190f, 210f);
 		Assert.True(Logged("screen Menu"));
 	}

@@ -327,6 +327,7 @@ public class GameManager : MonoBehaviour {
 	public void RestartGame() {
 		
 		statsIncrementer_ = 0f;
+		statsIncrementerCounter_ = 0;
 		Destroy(mPlayerObject);
 		
 		this.transform.GetComponent<RingWorldGenerator>().RestartGame();

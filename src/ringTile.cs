@@ -62,6 +62,7 @@ public class ringTile : MonoBehaviour {
 			Destroy(go);
 			yield return null;
 		}
+		generatedObjects_.Clear();
 
 		int randomNum = 0;
 

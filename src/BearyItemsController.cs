@@ -189,6 +189,12 @@ public class BearyItemsController : MonoBehaviour {
 				}
 			}
 		}
+
+		// No missing item is left: as in Start, the track collectible is hidden and the
+		// completion audio is used.
+		currentItemType_ = itemName.COUNT;
+		mBearyCollectible.gameObject.SetActive(false);
+		mCurrentItemAudio = mCompletedItemsAudio;
 	}
 
 	public void RepositionItemOnTrack()
@@ -203,9 +209,10 @@ public class BearyItemsController : MonoBehaviour {
 
 	public void ResetAllItems()
 	{
-		// Rewrites only the saved data. The loaded items and objects keep their state until Start
-		// runs again.
+		// Rewrites the saved data and the item data that later saves write. The loaded objects
+		// keep their state until Start runs again.
 		itemsJSON_ = mJSONBearyItems.text;
 		PlayerPrefs.SetString("items",itemsJSON_);
+		items_ = Json.Deserialize(itemsJSON_) as Dictionary<string, object>;
 	}
 }

@@ -3,6 +3,7 @@ using System.Collections;
 
 public class CameraShaker : MonoBehaviour {
 	private Vector3 cameraPos_;
+	private bool shaking_;
 
 	// Use this for initialization
 	void Start () {
@@ -16,6 +17,9 @@ public class CameraShaker : MonoBehaviour {
 
 	public void Shake()
 	{
+		// A shake still in progress is stopped, so its saved position is put back first.
+		if(shaking_)
+			this.transform.position = cameraPos_;
 		StopAllCoroutines();
 		StartCoroutine(ShakeScreen());
 	}
@@ -27,6 +31,7 @@ public class CameraShaker : MonoBehaviour {
 	IEnumerator ShakeScreen()
 	{
 		cameraPos_ = this.transform.position;
+		shaking_ = true;
 
 		float timer = 0.1f;
 		while(timer > 0.0f)
@@ -39,6 +44,7 @@ public class CameraShaker : MonoBehaviour {
 		}
 
 		this.transform.position = cameraPos_;
+		shaking_ = false;
 
 	}
 }

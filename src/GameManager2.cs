@@ -1011,9 +1011,8 @@ public class GameManager2 : MonoBehaviour {
 
 		SpriteToolBox.FadeOutSprite(mUIShadow, 1.0f);
 		
-		// The player's audio source stays off here as well; the countdown is what brings play
-		// back.
-		mPlayerObject.GetComponent<AudioSource>().enabled = false;
+		// The player's audio source, turned off by PauseGame, is turned back on.
+		mPlayerObject.GetComponent<AudioSource>().enabled = true;
 		
 		HidePauseItems();
 		

@@ -19,8 +19,7 @@ public class MusicController : MonoBehaviour
 	}
 
     /// <summary>
-    /// Restarts the menu clip looping at volume 0.2, then silences it if muting was ever switched
-    /// on.
+    /// Restarts the menu clip looping at volume 0.2, then silences it while muted.
     /// </summary>
     public void PlayIntro() 
     {
@@ -36,7 +35,7 @@ public class MusicController : MonoBehaviour
     }
 
     /// <summary>
-    /// Once muted_ is set it is never cleared here, so later PlayIntro calls stay silent.
+    /// Sets or clears muted_, which later PlayIntro calls follow.
     /// </summary>
     public void Mute(bool toggle) 
     {
@@ -46,6 +45,7 @@ public class MusicController : MonoBehaviour
         } else 
         {
             audio_.volume = .2f;
+            muted_ = false;
         }
         if (audio_.volume == 0) 
         {

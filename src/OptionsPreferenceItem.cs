@@ -19,9 +19,9 @@ public class OptionsPreferenceItem : MonoBehaviour
             mPreferenceOn = true;
             ToggleOption();
         } else {
-            // With no stored "off", particles default to off and every other option defaults to
-            // on.
-            if (mPlayerPrefName == "OPTION_PARTICLES") {
+            // With nothing stored, particles default to off and every other option defaults to
+            // on; a stored "on" stays on.
+            if (mPlayerPrefName == "OPTION_PARTICLES" && PlayerPrefs.GetString(mPlayerPrefName) != "on") {
                 mPreferenceOn = true;
             } else {
                 mPreferenceOn = false;

@@ -294,13 +294,14 @@ public class QuestManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Replaces the saved quests with the bundled JSON; the quests loaded now stay unchanged until
-    /// the next Start.
+    /// Replaces the saved quests with the bundled JSON, and the quest data that later saves write
+    /// with it; the quest boxes stay unchanged until the next Start.
     /// </summary>
     public void ResetAllQuests()
     {
         questsJSON_ = mJSONQuests.text;
         PlayerPrefs.SetString("quests", questsJSON_);
+        quests_ = (Dictionary<string, object>)Json.Deserialize(questsJSON_);
     }
 
     #endregion

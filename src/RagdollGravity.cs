@@ -17,13 +17,14 @@ public class RagdollGravity : MonoBehaviour
         transform.localPosition = mMirror.transform.localPosition;
         transform.localRotation = mMirror.transform.localRotation;
 
-        // At this point awayFromTheCenterVector_ is still zero, because it is first set in Update.
+        // At this point awayFromTheCenterVector_ is still zero, because it is first set in
+        // FixedUpdate.
         gameObject.GetComponent<Rigidbody>().AddForce(mDudeParent.transform.GetComponent<Rigidbody>().velocity * -GRAVITY_DOWNWARD);
         gameObject.GetComponent<Rigidbody>().AddForce(awayFromTheCenterVector_ * GRAVITY_DOWNWARD * GRAVITY_DOWNWARD);
 	}
 	
-	// Update is called once per frame
-	void Update () 
+	// The pull is a continuous force, so it is added once per physics step.
+	void FixedUpdate () 
     {
         // Direction from the world origin to the part; the negative force pulls it toward the
         // centre.

@@ -1123,9 +1123,9 @@ public class RingTileManager2 : MonoBehaviour
 				string name = item.transform.parent.gameObject.name;
 				int num2 = int.Parse(name.Substring(0, 1));
 				int num3 = int.Parse(name.Substring(2, 1));
-				// Rows 0 and 1, across the piece's column and both neighbours, are cleared before
-				// the 2x3 piece itself is shown.
-				for (int i = 0; i < 2; i++)
+				// The piece's own row and row 1 (rows 0 and 1 from row 0, rows 1 and 2 from row 2),
+				// across its column and both neighbours, are cleared before it is shown.
+				for (int i = Math.Min(num2, 1); i <= Math.Max(num2, 1); i++)
 				{
 					if (this.tileSlots_[i, num3 + 1].mAssigned && this.tileSlots_[i, num3 + 1].mObstacleGO.layer == 9)
 					{

@@ -170,7 +170,9 @@ public class GameTests : EngineTest
 		Assert.Equal(Scenes.UI_LAYER, gm.mPauseCanvas.layer);
 		Assert.True(SpriteToolBox.GetSpriteAlpha(gm.mResumeButton) > 0.5f);
 
+		Assert.False(gm.mPlayerObject.GetComponent<AudioSource>().enabled);
 		gm.ResumeGame();
+		Assert.True(gm.mPlayerObject.GetComponent<AudioSource>().enabled);
 		var shown = new List<string>();
 		Text count = gm.mCountDownNum.GetComponent<Text>();
 		Assert.True(Host.RunUntil(() =>

@@ -127,6 +127,17 @@ public class OldPartsTests : EngineTest
 		second.makeStartTile();
 		Assert.Equal(RingTileManager.ACTIVE_LAYER, second.mStartLine.layer);
 		Assert.Equal(RingTileManager.IGNORED_LAYER, Child(left, "Piece").layer);
+
+		// A segment made before the one it follows still waits for that one's tile.
+		RingTileManager later = null;
+		Host.Build(() =>
+		{
+			later = Segment("Segment13", 13, null);
+			RingTileManager before = Segment("Segment12", 12, first.gameObject);
+			later.mRingTileBefore = before.gameObject;
+		});
+		Host.Run(0.1f);
+		Assert.Equal("RightCenter", later.mCurrentTile.name);
 	}
 
 	// Job 20

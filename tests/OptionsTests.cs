@@ -47,5 +47,8 @@ public class OptionsTests : EngineTest
 		Assert.False(Button("OPTION_PARTICLES").mPreferenceOn);
 		Assert.Equal("off", PlayerPrefs.GetString("OPTION_PARTICLES"));
 		Assert.True(Button("OPTION_SOUND").mPreferenceOn);
+		PlayerPrefs.SetString("OPTION_PARTICLES", "on");
+		Assert.True(Button("OPTION_PARTICLES").mPreferenceOn);
+		Assert.Equal("on", PlayerPrefs.GetString("OPTION_PARTICLES"));
 	}
 }

@@ -108,6 +108,8 @@ public class PartsTests : EngineTest
 		Assert.Equal(0f, source.volume);
 		mc.Mute(false);
 		Assert.Equal(0.2f, source.volume);
+		mc.PlayIntro();
+		Assert.Equal(0.2f, source.volume);
 	}
 
 	// Job 15
@@ -210,6 +212,13 @@ public class PartsTests : EngineTest
 		Assert.InRange((moved - new Vector3(1f, 2f, 3f)).magnitude, 0f, 0.35f);
 		Host.Run(0.2f);
 		Assert.Equal(new Vector3(1f, 2f, 3f), shaker.transform.position);
+
+		// A second shake while one is still going returns to the same place.
+		shaker.Shake();
+		Host.Step();
+		shaker.Shake();
+		Host.Run(0.2f);
+		Assert.Equal(new Vector3(1f, 2f, 3f), shaker.transform.position);
 	}
 
 	// Job 17: the fog bands
@@ -258,6 +267,12 @@ public class PartsTests : EngineTest
 		Assert.InRange(part.transform.localPosition.y, 0.9f, 1f);
 		Host.Run(1f);
 		Assert.True(part.velocity.y < -5f);
+
+		// The pull follows game time, not the frame rate: half a game second adds 5.
+		float before = part.velocity.y;
+		Time.timeScale = 0.5f;
+		Host.Run(1f);
+		Assert.InRange(part.velocity.y - before, -5.5f, -4.5f);
 	}
 
 	[Fact]

@@ -134,6 +134,24 @@ public class WorldTests : EngineTest
 		RingTileManager2 secondLap = ShowTile(0, 0f, 2);
 		Assert.Equal(Scenes.HIDDEN_LAYER, secondLap.mStartLine.layer);
 		Assert.Equal(5, Shown(secondLap.mTronTiles));
+
+		// A 2x3 piece in row 0 or row 2 first hides what stands in the cells it covers.
+		var rows = new HashSet<int>();
+		for (int tile = 0; tile < 24; tile++)
+		{
+			RingTileManager2 rtm = ShowTile(15, 0f);
+			GameObject cell = rtm.m2x3Tiles.Find(p => p.layer == Scenes.ACTIVE_LAYER).transform.parent.gameObject;
+			int row = cell.name[0] - '0', col = cell.name[2] - '0';
+			rows.Add(row);
+			foreach (GameObject slot in rtm.mTileSlots)
+			{
+				int r = slot.name[0] - '0', c = slot.name[2] - '0';
+				if (slot != cell && (r == row || r == 1) && Math.Abs(c - col) <= 1)
+					foreach (Transform piece in slot.transform)
+						Assert.True(piece.name == "TronPiece" || piece.gameObject.layer != Scenes.ACTIVE_LAYER, "row " + row + ": " + slot.name);
+			}
+		}
+		Assert.Equal(new HashSet<int> { 0, 2 }, rows);
 	}
 
 	// Job 10: the bonus rule
@@ -216,9 +234,16 @@ public class WorldTests : EngineTest
 		Host.Reset();
 		Host.Printer = null;
 		PlayerPrefs.SetString("quests", saved);
-		Quests(out gm);
+		qm = Quests(out gm);
 		Assert.Equal(new[] { "Collect a star in one run", "Fly 10 m in one run", "Do a trick in one run" }, Boxes(gm.mCurrentQuestsList));
 		Assert.Equal(2, Boxes(gm.mCompletedQuestsList).Count);
+
+		// A quest completed after a reset does not bring back the quests completed before it.
+		qm.ResetAllQuests();
+		gm.mStarsCollected = 1f;
+		qm.StartCoroutine(qm.checkQuests());
+		Host.Run(3f);
+		Assert.Contains("\"text\":\"Ski 100 m in one run\",\"value\":100,\"completed\":0", PlayerPrefs.GetString("quests"));
 	}
 
 	// Job 11: the quest categories
@@ -276,6 +301,11 @@ public class WorldTests : EngineTest
 		Assert.Equal(1f, deer.transform.localScale.x);
 		Assert.True(gm.mItemToScale == null);
 		Assert.True(Logged("plays beary_thanks"));
+
+		// An item collected after a reset does not bring back the items collected before it.
+		bic.ResetAllItems();
+		bic.NextMissingItem();
+		Assert.DoesNotContain("{\"itemType\":1,\"completed\":1}", PlayerPrefs.GetString("items"));
 	}
 
 	static string Items(params int[] completed)
@@ -298,6 +328,18 @@ public class WorldTests : EngineTest
 		Assert.True(Child(bic.mBearyItemsContainer, "STEVE_DEER").activeSelf);
 		Assert.False(Child(bic.mBearyItemsContainer, "REMOTE").activeSelf);
 		Assert.Equal("beary", bic.mBearyGO.GetComponent<SkinnedMeshRenderer>().sharedMesh.name);
+
+		// Collecting the last missing item hides the track item and turns to the all-done clip.
+		Host.Reset();
+		Host.Printer = null;
+		PlayerPrefs.SetString("items", Items(0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13));
+		gm = StartMenu();
+		bic = gm.mCottageObject.GetComponent<BearyItemsController>();
+		gm.mBearyItemGO.transform.position = gm.mPlayerObject.transform.position + new Vector3(0f, 0f, 1.5f);
+		Host.Run(3f);
+		Assert.Contains("{\"itemType\":14,\"completed\":1}", PlayerPrefs.GetString("items"));
+		Assert.False(gm.mBearyItemGO.activeSelf);
+		Assert.Equal("beary_all_done", bic.mCurrentItemAudio.name);
 
 		Host.Reset();
 		Host.Printer = null;

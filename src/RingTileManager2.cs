@@ -108,142 +108,37 @@ public class RingTileManager2 : MonoBehaviour
 	/// </summary>
 	private void Awake()
 	{
-		Transform transform;
-		IEnumerator enumerator = this.m3x6SlalomContainer.transform.GetEnumerator();
-		try
+		foreach (Transform child in this.m3x6SlalomContainer.transform)
 		{
-			while (enumerator.MoveNext())
-			{
-				transform = (Transform)enumerator.Current;
-				this.m3x6SlalomTiles.Add(transform.gameObject);
-			}
+			this.m3x6SlalomTiles.Add(child.gameObject);
 		}
-		finally
+		foreach (Transform child in this.m3x6EasyContainer.transform)
 		{
-			IDisposable disposable;
-			if ((disposable = enumerator as IDisposable) != null)
-			{
-				disposable.Dispose();
-			}
+			this.m3x6EasyTiles.Add(child.gameObject);
 		}
-		IEnumerator enumerator1 = this.m3x6EasyContainer.transform.GetEnumerator();
-		try
+		foreach (Transform child in this.m1x1Container.transform)
 		{
-			while (enumerator1.MoveNext())
-			{
-				transform = (Transform)enumerator1.Current;
-				this.m3x6EasyTiles.Add(transform.gameObject);
-			}
+			this.m1x1Tiles.Add(child.gameObject);
 		}
-		finally
+		foreach (Transform child in this.m2x1Container.transform)
 		{
-			IDisposable disposable1;
-			if ((disposable1 = enumerator1 as IDisposable) != null)
-			{
-				disposable1.Dispose();
-			}
+			this.m2x1Tiles.Add(child.gameObject);
 		}
-		IEnumerator enumerator2 = this.m1x1Container.transform.GetEnumerator();
-		try
+		foreach (Transform child in this.m3x1Container.transform)
 		{
-			while (enumerator2.MoveNext())
-			{
-				transform = (Transform)enumerator2.Current;
-				this.m1x1Tiles.Add(transform.gameObject);
-			}
+			this.m3x1Tiles.Add(child.gameObject);
 		}
-		finally
+		foreach (Transform child in this.m1x3Container.transform)
 		{
-			IDisposable disposable2;
-			if ((disposable2 = enumerator2 as IDisposable) != null)
-			{
-				disposable2.Dispose();
-			}
+			this.m1x3Tiles.Add(child.gameObject);
 		}
-		IEnumerator enumerator3 = this.m2x1Container.transform.GetEnumerator();
-		try
+		foreach (Transform child in this.m2x3Container.transform)
 		{
-			while (enumerator3.MoveNext())
-			{
-				transform = (Transform)enumerator3.Current;
-				this.m2x1Tiles.Add(transform.gameObject);
-			}
+			this.m2x3Tiles.Add(child.gameObject);
 		}
-		finally
+		foreach (Transform child in this.mTronContainer.transform)
 		{
-			IDisposable disposable3;
-			if ((disposable3 = enumerator3 as IDisposable) != null)
-			{
-				disposable3.Dispose();
-			}
-		}
-		IEnumerator enumerator4 = this.m3x1Container.transform.GetEnumerator();
-		try
-		{
-			while (enumerator4.MoveNext())
-			{
-				transform = (Transform)enumerator4.Current;
-				this.m3x1Tiles.Add(transform.gameObject);
-			}
-		}
-		finally
-		{
-			IDisposable disposable4;
-			if ((disposable4 = enumerator4 as IDisposable) != null)
-			{
-				disposable4.Dispose();
-			}
-		}
-		IEnumerator enumerator5 = this.m1x3Container.transform.GetEnumerator();
-		try
-		{
-			while (enumerator5.MoveNext())
-			{
-				transform = (Transform)enumerator5.Current;
-				this.m1x3Tiles.Add(transform.gameObject);
-			}
-		}
-		finally
-		{
-			IDisposable disposable5;
-			if ((disposable5 = enumerator5 as IDisposable) != null)
-			{
-				disposable5.Dispose();
-			}
-		}
-		IEnumerator enumerator6 = this.m2x3Container.transform.GetEnumerator();
-		try
-		{
-			while (enumerator6.MoveNext())
-			{
-				transform = (Transform)enumerator6.Current;
-				this.m2x3Tiles.Add(transform.gameObject);
-			}
-		}
-		finally
-		{
-			IDisposable disposable6;
-			if ((disposable6 = enumerator6 as IDisposable) != null)
-			{
-				disposable6.Dispose();
-			}
-		}
-		IEnumerator enumerator7 = this.mTronContainer.transform.GetEnumerator();
-		try
-		{
-			while (enumerator7.MoveNext())
-			{
-				transform = (Transform)enumerator7.Current;
-				this.mTronTiles.Add(transform.gameObject);
-			}
-		}
-		finally
-		{
-			IDisposable disposable7;
-			if ((disposable7 = enumerator7 as IDisposable) != null)
-			{
-				disposable7.Dispose();
-			}
+			this.mTronTiles.Add(child.gameObject);
 		}
 		for (int i = 0; i < 3; i++)
 		{
@@ -287,46 +182,28 @@ public class RingTileManager2 : MonoBehaviour
 	/// </summary>
 	private void ChangeObjectHierarchyLayer(Transform thisTransform, int newLayer)
 	{
-		Transform transform;
 		thisTransform.gameObject.layer = newLayer;
-		bool flag = false;
-		if (newLayer == 9)
+		bool active = newLayer == ACTIVE_LAYER;
+		foreach (Transform child in thisTransform)
 		{
-			flag = true;
-		}
-		IEnumerator enumerator = thisTransform.GetEnumerator();
-		try
-		{
-			while (enumerator.MoveNext())
+			this.ChangeObjectHierarchyLayer(child, newLayer);
+			// This is an else-if chain, so only the first matching component type on each
+			// child is toggled.
+			if (child.GetComponent<Collectible>() != null)
 			{
-				transform = (Transform)enumerator.Current;
-				this.ChangeObjectHierarchyLayer(transform, newLayer);
-				// This is an else-if chain, so only the first matching component type on each
-				// child is toggled.
-				if (transform.GetComponent<Collectible>() != null)
-				{
-					transform.GetComponent<Collectible>().enabled = flag;
-				}
-				else if (transform.GetComponent<GridObjectFlicker>() != null)
-				{
-					transform.GetComponent<GridObjectFlicker>().enabled = flag;
-				}
-				else if (transform.GetComponent<GridCubeController>() != null)
-				{
-					transform.GetComponent<GridCubeController>().enabled = flag;
-				}
-				else if (transform.GetComponent<BearyItem>() != null)
-				{
-					transform.GetComponent<BearyItem>().enabled = flag;
-				}
+				child.GetComponent<Collectible>().enabled = active;
 			}
-		}
-		finally
-		{
-			IDisposable disposable;
-			if ((disposable = enumerator as IDisposable) != null)
+			else if (child.GetComponent<GridObjectFlicker>() != null)
 			{
-				disposable.Dispose();
+				child.GetComponent<GridObjectFlicker>().enabled = active;
+			}
+			else if (child.GetComponent<GridCubeController>() != null)
+			{
+				child.GetComponent<GridCubeController>().enabled = active;
+			}
+			else if (child.GetComponent<BearyItem>() != null)
+			{
+				child.GetComponent<BearyItem>().enabled = active;
 			}
 		}
 	}
@@ -664,56 +541,30 @@ public class RingTileManager2 : MonoBehaviour
 			{
 				vector3.z = vector3.z * -1f;
 				tileSlot.mObstacleGO.transform.localScale = vector3;
-				IEnumerator enumerator = tileSlot.mObstacleGO.transform.GetEnumerator();
-				try
+				foreach (Transform child in tileSlot.mObstacleGO.transform)
 				{
-					while (enumerator.MoveNext())
+					if (!child.name.Contains("Tree") && !child.name.Contains("Fence"))
 					{
-						Transform current = (Transform)enumerator.Current;
-						if (!current.name.Contains("Tree") && !current.name.Contains("Fence"))
-						{
-							continue;
-						}
-						vector3 = current.transform.localScale;
-						vector3.y = -vector3.y;
-						current.transform.localScale = vector3;
+						continue;
 					}
-				}
-				finally
-				{
-					IDisposable disposable;
-					if ((disposable = enumerator as IDisposable) != null)
-					{
-						disposable.Dispose();
-					}
+					vector3 = child.localScale;
+					vector3.y = -vector3.y;
+					child.localScale = vector3;
 				}
 			}
 			else if (gridx == 1 && UnityEngine.Random.RandomRange(0f, 1f) > 0.5f)
 			{
 				vector3.z = vector3.z * -1f;
 				tileSlot.mObstacleGO.transform.localScale = vector3;
-				IEnumerator enumerator1 = tileSlot.mObstacleGO.transform.GetEnumerator();
-				try
+				foreach (Transform child in tileSlot.mObstacleGO.transform)
 				{
-					while (enumerator1.MoveNext())
+					if (!child.name.Contains("Tree") && !child.name.Contains("Fence"))
 					{
-						Transform transform = (Transform)enumerator1.Current;
-						if (!transform.name.Contains("Tree") && !transform.name.Contains("Fence"))
-						{
-							continue;
-						}
-						vector3 = transform.transform.localScale;
-						vector3.y = -vector3.y;
-						transform.transform.localScale = vector3;
+						continue;
 					}
-				}
-				finally
-				{
-					IDisposable disposable1;
-					if ((disposable1 = enumerator1 as IDisposable) != null)
-					{
-						disposable1.Dispose();
-					}
+					vector3 = child.localScale;
+					vector3.y = -vector3.y;
+					child.localScale = vector3;
 				}
 			}
 			vector3 = tileSlot.mObstacleGO.transform.localScale;
@@ -722,28 +573,15 @@ public class RingTileManager2 : MonoBehaviour
 			{
 				vector3.x = vector3.x * -1f;
 				tileSlot.mObstacleGO.transform.localScale = vector3;
-				IEnumerator enumerator2 = tileSlot.mObstacleGO.transform.GetEnumerator();
-				try
+				foreach (Transform child in tileSlot.mObstacleGO.transform)
 				{
-					while (enumerator2.MoveNext())
+					if (!child.name.Contains("Tree") && !child.name.Contains("Fence"))
 					{
-						Transform transform1 = (Transform)enumerator2.Current;
-						if (!transform1.name.Contains("Tree") && !transform1.name.Contains("Fence"))
-						{
-							continue;
-						}
-						vector3 = transform1.transform.localScale;
-						vector3.x = -vector3.x;
-						transform1.transform.localScale = vector3;
+						continue;
 					}
-				}
-				finally
-				{
-					IDisposable disposable2;
-					if ((disposable2 = enumerator2 as IDisposable) != null)
-					{
-						disposable2.Dispose();
-					}
+					vector3 = child.localScale;
+					vector3.x = -vector3.x;
+					child.localScale = vector3;
 				}
 			}
 			if (dimension != RingTileManager2.ObstacleDimension.TRON_ONE_BY_ONE)

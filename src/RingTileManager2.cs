@@ -210,7 +210,7 @@ public class RingTileManager2 : MonoBehaviour
 
 	private void changeTile(GameObject newTile)
 	{
-		this.ChangeObjectHierarchyLayer(newTile.transform, 9);
+		this.ChangeObjectHierarchyLayer(newTile.transform, ACTIVE_LAYER);
 	}
 
 	/// <summary>
@@ -453,7 +453,7 @@ public class RingTileManager2 : MonoBehaviour
 	/// </summary>
 	private IEnumerator HideTileCoroutine()
 	{
-		this.ChangeObjectHierarchyLayer(this.mStartLine.transform, 10);
+		this.ChangeObjectHierarchyLayer(this.mStartLine.transform, IGNORED_LAYER);
 		List<GameObject>[] tileLists = new List<GameObject>[]
 		{
 			this.m3x6EasyTiles,
@@ -472,7 +472,7 @@ public class RingTileManager2 : MonoBehaviour
 			// fail on resume.
 			foreach (GameObject tile in tileList)
 			{
-				this.ChangeObjectHierarchyLayer(tile.transform, 10);
+				this.ChangeObjectHierarchyLayer(tile.transform, IGNORED_LAYER);
 				foreach (Transform child in tile.transform)
 				{
 					Collectible collectible = child.GetComponent<Collectible>();
@@ -492,11 +492,11 @@ public class RingTileManager2 : MonoBehaviour
 				yield return null;
 			}
 		}
-		this.ChangeObjectHierarchyLayer(this.mGround.transform, 10);
-		this.ChangeObjectHierarchyLayer(this.mTree.transform, 10);
-		this.ChangeObjectHierarchyLayer(this.mMountain.transform, 10);
-		this.ChangeObjectHierarchyLayer(this.mTronGround.transform, 10);
-		this.ChangeObjectHierarchyLayer(this.mTronArch.transform, 10);
+		this.ChangeObjectHierarchyLayer(this.mGround.transform, IGNORED_LAYER);
+		this.ChangeObjectHierarchyLayer(this.mTree.transform, IGNORED_LAYER);
+		this.ChangeObjectHierarchyLayer(this.mMountain.transform, IGNORED_LAYER);
+		this.ChangeObjectHierarchyLayer(this.mTronGround.transform, IGNORED_LAYER);
+		this.ChangeObjectHierarchyLayer(this.mTronArch.transform, IGNORED_LAYER);
 		this.hidden_ = true;
 	}
 
@@ -607,52 +607,52 @@ public class RingTileManager2 : MonoBehaviour
 		// The linked segment is hidden first, before this one shows anything.
 		this.mRingTileToHide.GetComponent<RingTileManager2>().hideTile();
 		yield return new WaitForSeconds(delay);
-		this.ChangeObjectHierarchyLayer(this.mGround.transform, 9);
-		this.ChangeObjectHierarchyLayer(this.mTree.transform, 9);
-		this.ChangeObjectHierarchyLayer(this.mMountain.transform, 9);
+		this.ChangeObjectHierarchyLayer(this.mGround.transform, ACTIVE_LAYER);
+		this.ChangeObjectHierarchyLayer(this.mTree.transform, ACTIVE_LAYER);
+		this.ChangeObjectHierarchyLayer(this.mMountain.transform, ACTIVE_LAYER);
 		// If the previous hide finished, the pieces are already on layer 10, and this repeated
 		// pass is skipped.
 		if (!this.hidden_)
 		{
-			this.ChangeObjectHierarchyLayer(this.mStartLine.transform, 10);
+			this.ChangeObjectHierarchyLayer(this.mStartLine.transform, IGNORED_LAYER);
 			foreach (GameObject m3x6EasyTile in this.m3x6EasyTiles)
 			{
-				this.ChangeObjectHierarchyLayer(m3x6EasyTile.transform, 10);
+				this.ChangeObjectHierarchyLayer(m3x6EasyTile.transform, IGNORED_LAYER);
 				yield return null;
 			}
 			foreach (GameObject m3x6SlalomTile in this.m3x6SlalomTiles)
 			{
-				this.ChangeObjectHierarchyLayer(m3x6SlalomTile.transform, 10);
+				this.ChangeObjectHierarchyLayer(m3x6SlalomTile.transform, IGNORED_LAYER);
 				yield return null;
 			}
 			foreach (GameObject m1x1Tile in this.m1x1Tiles)
 			{
-				this.ChangeObjectHierarchyLayer(m1x1Tile.transform, 10);
+				this.ChangeObjectHierarchyLayer(m1x1Tile.transform, IGNORED_LAYER);
 				yield return null;
 			}
 			foreach (GameObject m2x1Tile in this.m2x1Tiles)
 			{
-				this.ChangeObjectHierarchyLayer(m2x1Tile.transform, 10);
+				this.ChangeObjectHierarchyLayer(m2x1Tile.transform, IGNORED_LAYER);
 				yield return null;
 			}
 			foreach (GameObject m3x1Tile in this.m3x1Tiles)
 			{
-				this.ChangeObjectHierarchyLayer(m3x1Tile.transform, 10);
+				this.ChangeObjectHierarchyLayer(m3x1Tile.transform, IGNORED_LAYER);
 				yield return null;
 			}
 			foreach (GameObject m1x3Tile in this.m1x3Tiles)
 			{
-				this.ChangeObjectHierarchyLayer(m1x3Tile.transform, 10);
+				this.ChangeObjectHierarchyLayer(m1x3Tile.transform, IGNORED_LAYER);
 				yield return null;
 			}
 			foreach (GameObject m2x3Tile in this.m2x3Tiles)
 			{
-				this.ChangeObjectHierarchyLayer(m2x3Tile.transform, 10);
+				this.ChangeObjectHierarchyLayer(m2x3Tile.transform, IGNORED_LAYER);
 				yield return null;
 			}
 			foreach (GameObject mTronTile in this.mTronTiles)
 			{
-				this.ChangeObjectHierarchyLayer(mTronTile.transform, 10);
+				this.ChangeObjectHierarchyLayer(mTronTile.transform, IGNORED_LAYER);
 				yield return null;
 			}
 		}
@@ -682,7 +682,7 @@ public class RingTileManager2 : MonoBehaviour
 			{
 				if (this.bonusRound_)
 				{
-					this.ChangeObjectHierarchyLayer(this.mTronGround.transform, 9);
+					this.ChangeObjectHierarchyLayer(this.mTronGround.transform, ACTIVE_LAYER);
 					this.activateTron1x1(3);
 				}
 				else
@@ -711,11 +711,11 @@ public class RingTileManager2 : MonoBehaviour
 					this.activateTron1x1(4);
 					// In these bonus bands the normal scenery moves to layer 10 and the tron
 					// ground and arch move to layer 9, replacing one look with the other.
-					this.ChangeObjectHierarchyLayer(this.mGround.transform, 10);
-					this.ChangeObjectHierarchyLayer(this.mTree.transform, 10);
-					this.ChangeObjectHierarchyLayer(this.mMountain.transform, 10);
-					this.ChangeObjectHierarchyLayer(this.mTronGround.transform, 9);
-					this.ChangeObjectHierarchyLayer(this.mTronArch.transform, 9);
+					this.ChangeObjectHierarchyLayer(this.mGround.transform, IGNORED_LAYER);
+					this.ChangeObjectHierarchyLayer(this.mTree.transform, IGNORED_LAYER);
+					this.ChangeObjectHierarchyLayer(this.mMountain.transform, IGNORED_LAYER);
+					this.ChangeObjectHierarchyLayer(this.mTronGround.transform, ACTIVE_LAYER);
+					this.ChangeObjectHierarchyLayer(this.mTronArch.transform, ACTIVE_LAYER);
 				}
 				else if (num % 3 != 0)
 				{
@@ -752,11 +752,11 @@ public class RingTileManager2 : MonoBehaviour
 					{
 						this.activate3x6Easy();
 						this.activateTron1x1(5);
-						this.ChangeObjectHierarchyLayer(this.mGround.transform, 10);
-						this.ChangeObjectHierarchyLayer(this.mTree.transform, 10);
-						this.ChangeObjectHierarchyLayer(this.mMountain.transform, 10);
-						this.ChangeObjectHierarchyLayer(this.mTronGround.transform, 9);
-						this.ChangeObjectHierarchyLayer(this.mTronArch.transform, 9);
+						this.ChangeObjectHierarchyLayer(this.mGround.transform, IGNORED_LAYER);
+						this.ChangeObjectHierarchyLayer(this.mTree.transform, IGNORED_LAYER);
+						this.ChangeObjectHierarchyLayer(this.mMountain.transform, IGNORED_LAYER);
+						this.ChangeObjectHierarchyLayer(this.mTronGround.transform, ACTIVE_LAYER);
+						this.ChangeObjectHierarchyLayer(this.mTronArch.transform, ACTIVE_LAYER);
 					}
 					this.activateTron1x1(2);
 				}
@@ -769,23 +769,23 @@ public class RingTileManager2 : MonoBehaviour
 				{
 					this.activate2x1(2);
 					this.activateTron1x1(2);
-					this.ChangeObjectHierarchyLayer(this.mTronGround.transform, 9);
+					this.ChangeObjectHierarchyLayer(this.mTronGround.transform, ACTIVE_LAYER);
 				}
 				else if (num < 33)
 				{
 					this.activateTron1x1(5);
-					this.ChangeObjectHierarchyLayer(this.mGround.transform, 10);
-					this.ChangeObjectHierarchyLayer(this.mTree.transform, 10);
-					this.ChangeObjectHierarchyLayer(this.mMountain.transform, 10);
-					this.ChangeObjectHierarchyLayer(this.mTronGround.transform, 9);
-					this.ChangeObjectHierarchyLayer(this.mTronArch.transform, 9);
+					this.ChangeObjectHierarchyLayer(this.mGround.transform, IGNORED_LAYER);
+					this.ChangeObjectHierarchyLayer(this.mTree.transform, IGNORED_LAYER);
+					this.ChangeObjectHierarchyLayer(this.mMountain.transform, IGNORED_LAYER);
+					this.ChangeObjectHierarchyLayer(this.mTronGround.transform, ACTIVE_LAYER);
+					this.ChangeObjectHierarchyLayer(this.mTronArch.transform, ACTIVE_LAYER);
 				}
 				else if (num < 34)
 				{
 					this.activate1x1(1);
 					this.activate2x1(1);
 					this.activateTron1x1(2);
-					this.ChangeObjectHierarchyLayer(this.mTronGround.transform, 9);
+					this.ChangeObjectHierarchyLayer(this.mTronGround.transform, ACTIVE_LAYER);
 				}
 				else if (num < 36)
 				{
@@ -864,9 +864,9 @@ public class RingTileManager2 : MonoBehaviour
 		while (counter > 0)
 		{
 			int num1 = UnityEngine.Random.Range(0, this.m1x1Tiles.Count);
-			if (this.m1x1Tiles[num1].layer != 9)
+			if (this.m1x1Tiles[num1].layer != ACTIVE_LAYER)
 			{
-				this.ChangeObjectHierarchyLayer(this.m1x1Tiles[num1].transform, 9);
+				this.ChangeObjectHierarchyLayer(this.m1x1Tiles[num1].transform, ACTIVE_LAYER);
 				counter--;
 			}
 			num++;
@@ -884,9 +884,9 @@ public class RingTileManager2 : MonoBehaviour
 		while (counter > 0)
 		{
 			int num1 = UnityEngine.Random.Range(0, this.m1x3Tiles.Count);
-			if (this.m1x3Tiles[num1].layer != 9)
+			if (this.m1x3Tiles[num1].layer != ACTIVE_LAYER)
 			{
-				this.ChangeObjectHierarchyLayer(this.m1x3Tiles[num1].transform, 9);
+				this.ChangeObjectHierarchyLayer(this.m1x3Tiles[num1].transform, ACTIVE_LAYER);
 				counter--;
 				GameObject item = this.m1x3Tiles[num1];
 				// The cell is read from the parent's name: the first character is the row and the
@@ -896,13 +896,13 @@ public class RingTileManager2 : MonoBehaviour
 				int num3 = int.Parse(name.Substring(2, 1));
 				// The neighbours one column ahead and one behind in the same row are hidden, so
 				// they do not overlap the 1x3 piece.
-				if (this.tileSlots_[num2, num3 + 1].mAssigned && this.tileSlots_[num2, num3 + 1].mObstacleGO.layer == 9)
+				if (this.tileSlots_[num2, num3 + 1].mAssigned && this.tileSlots_[num2, num3 + 1].mObstacleGO.layer == ACTIVE_LAYER)
 				{
-					this.ChangeObjectHierarchyLayer(this.tileSlots_[num2, num3 + 1].mObstacleGO.transform, 10);
+					this.ChangeObjectHierarchyLayer(this.tileSlots_[num2, num3 + 1].mObstacleGO.transform, IGNORED_LAYER);
 				}
-				if (this.tileSlots_[num2, num3 - 1].mAssigned && this.tileSlots_[num2, num3 - 1].mObstacleGO.layer == 9)
+				if (this.tileSlots_[num2, num3 - 1].mAssigned && this.tileSlots_[num2, num3 - 1].mObstacleGO.layer == ACTIVE_LAYER)
 				{
-					this.ChangeObjectHierarchyLayer(this.tileSlots_[num2, num3 - 1].mObstacleGO.transform, 10);
+					this.ChangeObjectHierarchyLayer(this.tileSlots_[num2, num3 - 1].mObstacleGO.transform, IGNORED_LAYER);
 				}
 			}
 			num++;
@@ -919,9 +919,9 @@ public class RingTileManager2 : MonoBehaviour
 		while (counter > 0)
 		{
 			int num1 = UnityEngine.Random.Range(0, this.m2x1Tiles.Count);
-			if (this.m2x1Tiles[num1].layer != 9)
+			if (this.m2x1Tiles[num1].layer != ACTIVE_LAYER)
 			{
-				this.ChangeObjectHierarchyLayer(this.m2x1Tiles[num1].transform, 9);
+				this.ChangeObjectHierarchyLayer(this.m2x1Tiles[num1].transform, ACTIVE_LAYER);
 				counter--;
 				GameObject item = this.m2x1Tiles[num1];
 				string name = item.transform.parent.gameObject.name;
@@ -931,14 +931,14 @@ public class RingTileManager2 : MonoBehaviour
 				// (row - 1). A mirrored piece reaches into row + 1.
 				if (item.transform.localScale.z >= 0f)
 				{
-					if (this.tileSlots_[num2 - 1, num3].mAssigned && this.tileSlots_[num2 - 1, num3].mObstacleGO.layer == 9)
+					if (this.tileSlots_[num2 - 1, num3].mAssigned && this.tileSlots_[num2 - 1, num3].mObstacleGO.layer == ACTIVE_LAYER)
 					{
-						this.ChangeObjectHierarchyLayer(this.tileSlots_[num2 - 1, num3].mObstacleGO.transform, 10);
+						this.ChangeObjectHierarchyLayer(this.tileSlots_[num2 - 1, num3].mObstacleGO.transform, IGNORED_LAYER);
 					}
 				}
-				else if (this.tileSlots_[num2 + 1, num3].mAssigned && this.tileSlots_[num2 + 1, num3].mObstacleGO.layer == 9)
+				else if (this.tileSlots_[num2 + 1, num3].mAssigned && this.tileSlots_[num2 + 1, num3].mObstacleGO.layer == ACTIVE_LAYER)
 				{
-					this.ChangeObjectHierarchyLayer(this.tileSlots_[num2 + 1, num3].mObstacleGO.transform, 10);
+					this.ChangeObjectHierarchyLayer(this.tileSlots_[num2 + 1, num3].mObstacleGO.transform, IGNORED_LAYER);
 				}
 			}
 			num++;
@@ -955,7 +955,7 @@ public class RingTileManager2 : MonoBehaviour
 		while (counter > 0)
 		{
 			int num1 = UnityEngine.Random.Range(0, this.m2x3Tiles.Count);
-			if (this.m2x3Tiles[num1].layer != 9)
+			if (this.m2x3Tiles[num1].layer != ACTIVE_LAYER)
 			{
 				GameObject item = this.m2x3Tiles[num1];
 				string name = item.transform.parent.gameObject.name;
@@ -965,20 +965,20 @@ public class RingTileManager2 : MonoBehaviour
 				// across its column and both neighbours, are cleared before it is shown.
 				for (int i = Math.Min(num2, 1); i <= Math.Max(num2, 1); i++)
 				{
-					if (this.tileSlots_[i, num3 + 1].mAssigned && this.tileSlots_[i, num3 + 1].mObstacleGO.layer == 9)
+					if (this.tileSlots_[i, num3 + 1].mAssigned && this.tileSlots_[i, num3 + 1].mObstacleGO.layer == ACTIVE_LAYER)
 					{
-						this.ChangeObjectHierarchyLayer(this.tileSlots_[i, num3 + 1].mObstacleGO.transform, 10);
+						this.ChangeObjectHierarchyLayer(this.tileSlots_[i, num3 + 1].mObstacleGO.transform, IGNORED_LAYER);
 					}
-					if (this.tileSlots_[i, num3].mAssigned && this.tileSlots_[i, num3].mObstacleGO.layer == 9)
+					if (this.tileSlots_[i, num3].mAssigned && this.tileSlots_[i, num3].mObstacleGO.layer == ACTIVE_LAYER)
 					{
-						this.ChangeObjectHierarchyLayer(this.tileSlots_[i, num3].mObstacleGO.transform, 10);
+						this.ChangeObjectHierarchyLayer(this.tileSlots_[i, num3].mObstacleGO.transform, IGNORED_LAYER);
 					}
-					if (this.tileSlots_[i, num3 - 1].mAssigned && this.tileSlots_[i, num3 - 1].mObstacleGO.layer == 9)
+					if (this.tileSlots_[i, num3 - 1].mAssigned && this.tileSlots_[i, num3 - 1].mObstacleGO.layer == ACTIVE_LAYER)
 					{
-						this.ChangeObjectHierarchyLayer(this.tileSlots_[i, num3 - 1].mObstacleGO.transform, 10);
+						this.ChangeObjectHierarchyLayer(this.tileSlots_[i, num3 - 1].mObstacleGO.transform, IGNORED_LAYER);
 					}
 				}
-				this.ChangeObjectHierarchyLayer(this.m2x3Tiles[num1].transform, 9);
+				this.ChangeObjectHierarchyLayer(this.m2x3Tiles[num1].transform, ACTIVE_LAYER);
 				counter--;
 			}
 			num++;
@@ -995,9 +995,9 @@ public class RingTileManager2 : MonoBehaviour
 		while (counter > 0)
 		{
 			int num1 = UnityEngine.Random.Range(0, this.m3x1Tiles.Count);
-			if (this.m3x1Tiles[num1].layer != 9)
+			if (this.m3x1Tiles[num1].layer != ACTIVE_LAYER)
 			{
-				this.ChangeObjectHierarchyLayer(this.m3x1Tiles[num1].transform, 9);
+				this.ChangeObjectHierarchyLayer(this.m3x1Tiles[num1].transform, ACTIVE_LAYER);
 				counter--;
 				GameObject item = this.m3x1Tiles[num1];
 				string name = item.transform.parent.gameObject.name;
@@ -1005,13 +1005,13 @@ public class RingTileManager2 : MonoBehaviour
 				// Rows 0 and 2 in that column are hidden.
 				int num2 = 1;
 				int num3 = int.Parse(name.Substring(2, 1));
-				if (this.tileSlots_[num2 + 1, num3].mAssigned && this.tileSlots_[num2 + 1, num3].mObstacleGO.layer == 9)
+				if (this.tileSlots_[num2 + 1, num3].mAssigned && this.tileSlots_[num2 + 1, num3].mObstacleGO.layer == ACTIVE_LAYER)
 				{
-					this.ChangeObjectHierarchyLayer(this.tileSlots_[num2 + 1, num3].mObstacleGO.transform, 10);
+					this.ChangeObjectHierarchyLayer(this.tileSlots_[num2 + 1, num3].mObstacleGO.transform, IGNORED_LAYER);
 				}
-				if (this.tileSlots_[num2 - 1, num3].mAssigned && this.tileSlots_[num2 - 1, num3].mObstacleGO.layer == 9)
+				if (this.tileSlots_[num2 - 1, num3].mAssigned && this.tileSlots_[num2 - 1, num3].mObstacleGO.layer == ACTIVE_LAYER)
 				{
-					this.ChangeObjectHierarchyLayer(this.tileSlots_[num2 - 1, num3].mObstacleGO.transform, 10);
+					this.ChangeObjectHierarchyLayer(this.tileSlots_[num2 - 1, num3].mObstacleGO.transform, IGNORED_LAYER);
 				}
 			}
 			num++;
@@ -1021,17 +1021,17 @@ public class RingTileManager2 : MonoBehaviour
 	private void activate3x6Easy()
 	{
 		// Entry 0 is the one 3x6 piece generateTile kept.
-		this.ChangeObjectHierarchyLayer(this.m3x6EasyTiles[0].transform, 9);
+		this.ChangeObjectHierarchyLayer(this.m3x6EasyTiles[0].transform, ACTIVE_LAYER);
 	}
 
 	private void activate3x6Slalom()
 	{
-		this.ChangeObjectHierarchyLayer(this.m3x6SlalomTiles[0].transform, 9);
+		this.ChangeObjectHierarchyLayer(this.m3x6SlalomTiles[0].transform, ACTIVE_LAYER);
 	}
 
 	private void activateStart()
 	{
-		this.ChangeObjectHierarchyLayer(this.mStartLine.transform, 9);
+		this.ChangeObjectHierarchyLayer(this.mStartLine.transform, ACTIVE_LAYER);
 	}
 
 	private void activateTron1x1(int counter)
@@ -1040,9 +1040,9 @@ public class RingTileManager2 : MonoBehaviour
 		while (counter > 0)
 		{
 			int num1 = UnityEngine.Random.Range(0, this.mTronTiles.Count);
-			if (this.mTronTiles[num1].layer != 9)
+			if (this.mTronTiles[num1].layer != ACTIVE_LAYER)
 			{
-				this.ChangeObjectHierarchyLayer(this.mTronTiles[num1].transform, 9);
+				this.ChangeObjectHierarchyLayer(this.mTronTiles[num1].transform, ACTIVE_LAYER);
 				counter--;
 			}
 			num++;

@@ -244,75 +244,75 @@ public class RingTileManager2 : MonoBehaviour
 		this.m3x6EasyTiles.Add(item);
 		// The 2x3 piece is placed first, while every cell is still free. The smaller pieces then
 		// fill around it.
-		int num = 0;
-		while (num < 1)
+		int placed = 0;
+		while (placed < 1)
 		{
 			// Only rows 0 or 1 are drawn here, and PickFromList turns row 1 into row 2. A 2x3
 			// piece therefore sits in row 0 or row 2, in column 2 or 3.
 			if (this.PickFromList(this.m2x3Tiles, UnityEngine.Random.Range(0, 2), UnityEngine.Random.Range(2, 4), RingTileManager2.ObstacleDimension.TWO_BY_THREE))
 			{
-				num++;
+				placed++;
 			}
 		}
 		// ClearRemainder destroys every piece not yet placed. A placed piece was already removed
 		// from its list by PickFromList, so it survives.
 		this.ClearRemainder(this.m2x3Tiles);
-		num = 0;
+		placed = 0;
 		// The count is only checked after a whole pass, and each pass can add up to two. Loops
 		// that add more per pass can overshoot. For example, the 1x1 loop can end at 7 when 5 was
 		// reached before a pass that placed two.
-		while (num < 2)
+		while (placed < 2)
 		{
 			if (this.PickFromList(this.m3x1Tiles, 1, UnityEngine.Random.Range(1, 3), RingTileManager2.ObstacleDimension.THREE_BY_ONE))
 			{
-				num++;
+				placed++;
 			}
 			if (this.PickFromList(this.m3x1Tiles, 1, UnityEngine.Random.Range(3, 5), RingTileManager2.ObstacleDimension.THREE_BY_ONE))
 			{
-				num++;
+				placed++;
 			}
 		}
 		this.ClearRemainder(this.m3x1Tiles);
-		num = 0;
-		while (num < 2)
+		placed = 0;
+		while (placed < 2)
 		{
 			if (this.PickFromList(this.m1x3Tiles, UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(1, 3), RingTileManager2.ObstacleDimension.ONE_BY_THREE))
 			{
-				num++;
+				placed++;
 			}
 			if (this.PickFromList(this.m1x3Tiles, UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(3, 5), RingTileManager2.ObstacleDimension.ONE_BY_THREE))
 			{
-				num++;
+				placed++;
 			}
 		}
 		this.ClearRemainder(this.m1x3Tiles);
-		num = 0;
-		while (num < 3)
+		placed = 0;
+		while (placed < 3)
 		{
 			if (this.PickFromList(this.m2x1Tiles, UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(0, 2), RingTileManager2.ObstacleDimension.TWO_BY_ONE))
 			{
-				num++;
+				placed++;
 			}
 			if (this.PickFromList(this.m2x1Tiles, UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(2, 4), RingTileManager2.ObstacleDimension.TWO_BY_ONE))
 			{
-				num++;
+				placed++;
 			}
 			if (this.PickFromList(this.m2x1Tiles, UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(4, 6), RingTileManager2.ObstacleDimension.TWO_BY_ONE))
 			{
-				num++;
+				placed++;
 			}
 		}
 		this.ClearRemainder(this.m2x1Tiles);
-		num = 0;
-		while (num < 6)
+		placed = 0;
+		while (placed < 6)
 		{
 			if (this.PickFromList(this.m1x1Tiles, UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(0, 3), RingTileManager2.ObstacleDimension.ONE_BY_ONE))
 			{
-				num++;
+				placed++;
 			}
 			if (this.PickFromList(this.m1x1Tiles, UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(3, 6), RingTileManager2.ObstacleDimension.ONE_BY_ONE))
 			{
-				num++;
+				placed++;
 			}
 		}
 		this.ClearRemainder(this.m1x1Tiles);
@@ -356,7 +356,6 @@ public class RingTileManager2 : MonoBehaviour
 				}
 			}
 		}
-		num = 0;
 		// The tron pieces use their own grid, so they never compete with obstacles for a cell.
 		// Each pick runs only if the one before it succeeded. Range(0, 1) always gives 0 and
 		// Range(2, 3) always gives 2.
@@ -398,15 +397,14 @@ public class RingTileManager2 : MonoBehaviour
 		{
 			for (int m = 0; m < 6; m++)
 			{
-				RingTileManager2.TileSlot tileSlot1 = this.tronTileSlots_[l, m];
-				if (!tileSlot1.mAssigned)
+				RingTileManager2.TileSlot tileSlot = this.tronTileSlots_[l, m];
+				if (!tileSlot.mAssigned)
 				{
 					continue;
 				}
-				RingTileManager2.ObstacleDimension obstacleDimension = tileSlot1.dimension;
-				if (obstacleDimension == RingTileManager2.ObstacleDimension.TRON_ONE_BY_ONE)
+				if (tileSlot.dimension == RingTileManager2.ObstacleDimension.TRON_ONE_BY_ONE)
 				{
-					this.mTronTiles.Add(tileSlot1.mObstacleGO);
+					this.mTronTiles.Add(tileSlot.mObstacleGO);
 				}
 			}
 		}
@@ -526,62 +524,62 @@ public class RingTileManager2 : MonoBehaviour
 		// coordinates until the count is met.
 		if (!tileSlot.mAssigned)
 		{
-			int item = UnityEngine.Random.Range(0, fromList.Count);
-			tileSlot.mObstacleGO = fromList[item];
+			int index = UnityEngine.Random.Range(0, fromList.Count);
+			tileSlot.mObstacleGO = fromList[index];
 			tileSlot.mObstacleGO.transform.SetParent(tileSlot.mBaseGO.transform);
 			tileSlot.mObstacleGO.transform.localPosition = Vector3.zero;
 			tileSlot.mObstacleGO.transform.localRotation = Quaternion.identity;
 			tileSlot.mAssigned = true;
 			tileSlot.dimension = dimension;
-			Vector3 vector3 = tileSlot.mObstacleGO.transform.localScale;
+			Vector3 scale = tileSlot.mObstacleGO.transform.localScale;
 			// Row 0 is always mirrored on z, and row 1 is mirrored half the time. Children named
 			// Tree or Fence also get their y scale negated. activate2x1 later reads the sign of z
 			// to decide which neighbouring row it covers.
 			if (gridx == 0)
 			{
-				vector3.z = vector3.z * -1f;
-				tileSlot.mObstacleGO.transform.localScale = vector3;
+				scale.z = scale.z * -1f;
+				tileSlot.mObstacleGO.transform.localScale = scale;
 				foreach (Transform child in tileSlot.mObstacleGO.transform)
 				{
 					if (!child.name.Contains("Tree") && !child.name.Contains("Fence"))
 					{
 						continue;
 					}
-					vector3 = child.localScale;
-					vector3.y = -vector3.y;
-					child.localScale = vector3;
+					scale = child.localScale;
+					scale.y = -scale.y;
+					child.localScale = scale;
 				}
 			}
 			else if (gridx == 1 && UnityEngine.Random.RandomRange(0f, 1f) > 0.5f)
 			{
-				vector3.z = vector3.z * -1f;
-				tileSlot.mObstacleGO.transform.localScale = vector3;
+				scale.z = scale.z * -1f;
+				tileSlot.mObstacleGO.transform.localScale = scale;
 				foreach (Transform child in tileSlot.mObstacleGO.transform)
 				{
 					if (!child.name.Contains("Tree") && !child.name.Contains("Fence"))
 					{
 						continue;
 					}
-					vector3 = child.localScale;
-					vector3.y = -vector3.y;
-					child.localScale = vector3;
+					scale = child.localScale;
+					scale.y = -scale.y;
+					child.localScale = scale;
 				}
 			}
-			vector3 = tileSlot.mObstacleGO.transform.localScale;
+			scale = tileSlot.mObstacleGO.transform.localScale;
 			// A random mirror on x, applied the same way to Tree and Fence children.
 			if (UnityEngine.Random.RandomRange(0f, 1f) > 0.5f)
 			{
-				vector3.x = vector3.x * -1f;
-				tileSlot.mObstacleGO.transform.localScale = vector3;
+				scale.x = scale.x * -1f;
+				tileSlot.mObstacleGO.transform.localScale = scale;
 				foreach (Transform child in tileSlot.mObstacleGO.transform)
 				{
 					if (!child.name.Contains("Tree") && !child.name.Contains("Fence"))
 					{
 						continue;
 					}
-					vector3 = child.localScale;
-					vector3.x = -vector3.x;
-					child.localScale = vector3;
+					scale = child.localScale;
+					scale.x = -scale.x;
+					child.localScale = scale;
 				}
 			}
 			if (dimension != RingTileManager2.ObstacleDimension.TRON_ONE_BY_ONE)
@@ -596,7 +594,7 @@ public class RingTileManager2 : MonoBehaviour
 			}
 			// Remove the piece so it cannot be placed in a second cell. The list must be non-empty
 			// when a pick succeeds.
-			fromList.RemoveAt(item);
+			fromList.RemoveAt(index);
 			return true;
 		}
 		return false;
@@ -660,25 +658,25 @@ public class RingTileManager2 : MonoBehaviour
 		// The difficulty value is the segment index plus 32 for each earlier reload since the last
 		// restart. For example, index 5 gives 5 on the first reload and 37 on the second, which
 		// moves the segment into the hardest bands.
-		int num = this.mRingTileNumber + 32 * this.timesReloaded_;
+		int difficulty = this.mRingTileNumber + 32 * this.timesReloaded_;
 		this.timesReloaded_++;
 		// The bands, by value: 0 shows the start line, 1–2 slalom, 3–4 easy, 5–7 a light mix, then
 		// rising mixes up to 38 and above. The bonus flag swaps several bands for tron pieces.
-		if (num == 0)
+		if (difficulty == 0)
 		{
 			this.activateStart();
 		}
-		else if (num < 3)
+		else if (difficulty < 3)
 		{
 			this.activate3x6Slalom();
 		}
-		else if (num < 5)
+		else if (difficulty < 5)
 		{
 			this.activate3x6Easy();
 		}
-		else if (num >= 8)
+		else if (difficulty >= 8)
 		{
-			if (num < 9)
+			if (difficulty < 9)
 			{
 				if (this.bonusRound_)
 				{
@@ -690,7 +688,7 @@ public class RingTileManager2 : MonoBehaviour
 					this.activate3x6Easy();
 				}
 			}
-			else if (num < 12)
+			else if (difficulty < 12)
 			{
 				if (this.bonusRound_)
 				{
@@ -703,7 +701,7 @@ public class RingTileManager2 : MonoBehaviour
 					this.activate2x1(1);
 				}
 			}
-			else if (num < 13)
+			else if (difficulty < 13)
 			{
 				if (this.bonusRound_)
 				{
@@ -717,7 +715,7 @@ public class RingTileManager2 : MonoBehaviour
 					this.ChangeObjectHierarchyLayer(this.mTronGround.transform, ACTIVE_LAYER);
 					this.ChangeObjectHierarchyLayer(this.mTronArch.transform, ACTIVE_LAYER);
 				}
-				else if (num % 3 != 0)
+				else if (difficulty % 3 != 0)
 				{
 					if (UnityEngine.Random.Range(0f, 1f) <= 0.5f)
 					{
@@ -736,9 +734,9 @@ public class RingTileManager2 : MonoBehaviour
 					this.activate2x3(1);
 				}
 			}
-			else if (num >= 18)
+			else if (difficulty >= 18)
 			{
-				if (num < 19)
+				if (difficulty < 19)
 				{
 					if (UnityEngine.Random.Range(0f, 1f) > 0.5f)
 					{
@@ -760,18 +758,18 @@ public class RingTileManager2 : MonoBehaviour
 					}
 					this.activateTron1x1(2);
 				}
-				else if (num < 30)
+				else if (difficulty < 30)
 				{
 					this.activate3x1(1);
 					this.activate1x1(3);
 				}
-				else if (num < 31)
+				else if (difficulty < 31)
 				{
 					this.activate2x1(2);
 					this.activateTron1x1(2);
 					this.ChangeObjectHierarchyLayer(this.mTronGround.transform, ACTIVE_LAYER);
 				}
-				else if (num < 33)
+				else if (difficulty < 33)
 				{
 					this.activateTron1x1(5);
 					this.ChangeObjectHierarchyLayer(this.mGround.transform, IGNORED_LAYER);
@@ -780,21 +778,21 @@ public class RingTileManager2 : MonoBehaviour
 					this.ChangeObjectHierarchyLayer(this.mTronGround.transform, ACTIVE_LAYER);
 					this.ChangeObjectHierarchyLayer(this.mTronArch.transform, ACTIVE_LAYER);
 				}
-				else if (num < 34)
+				else if (difficulty < 34)
 				{
 					this.activate1x1(1);
 					this.activate2x1(1);
 					this.activateTron1x1(2);
 					this.ChangeObjectHierarchyLayer(this.mTronGround.transform, ACTIVE_LAYER);
 				}
-				else if (num < 36)
+				else if (difficulty < 36)
 				{
 					this.activate1x3(1);
 					this.activate3x6Easy();
 				}
-				else if (num < 38)
+				else if (difficulty < 38)
 				{
-					if (num % 2 != 0)
+					if (difficulty % 2 != 0)
 					{
 						this.activate1x3(1);
 						this.activate2x1(1);
@@ -807,7 +805,7 @@ public class RingTileManager2 : MonoBehaviour
 						this.activate1x1(1);
 					}
 				}
-				else if (num % 2 != 0)
+				else if (difficulty % 2 != 0)
 				{
 					this.activate1x3(1);
 					this.activate1x1(3);
@@ -818,7 +816,7 @@ public class RingTileManager2 : MonoBehaviour
 					this.activate2x1(2);
 				}
 			}
-			else if (num % 3 == 0)
+			else if (difficulty % 3 == 0)
 			{
 				this.activate1x1(2);
 				this.activate2x1(1);
@@ -860,22 +858,19 @@ public class RingTileManager2 : MonoBehaviour
 	/// </summary>
 	private void activate1x1(int counter)
 	{
-		int num = 0;
 		while (counter > 0)
 		{
-			int num1 = UnityEngine.Random.Range(0, this.m1x1Tiles.Count);
-			if (this.m1x1Tiles[num1].layer != ACTIVE_LAYER)
+			int index = UnityEngine.Random.Range(0, this.m1x1Tiles.Count);
+			if (this.m1x1Tiles[index].layer != ACTIVE_LAYER)
 			{
-				this.ChangeObjectHierarchyLayer(this.m1x1Tiles[num1].transform, ACTIVE_LAYER);
+				this.ChangeObjectHierarchyLayer(this.m1x1Tiles[index].transform, ACTIVE_LAYER);
 				counter--;
 			}
-			num++;
 		}
 	}
 
 	private void activate1x3(int counter)
 	{
-		int num = 0;
 		// Clamped to the list size. The loop still needs that many pieces not yet on layer 9.
 		if (counter > this.m1x3Tiles.Count)
 		{
@@ -883,138 +878,131 @@ public class RingTileManager2 : MonoBehaviour
 		}
 		while (counter > 0)
 		{
-			int num1 = UnityEngine.Random.Range(0, this.m1x3Tiles.Count);
-			if (this.m1x3Tiles[num1].layer != ACTIVE_LAYER)
+			int index = UnityEngine.Random.Range(0, this.m1x3Tiles.Count);
+			if (this.m1x3Tiles[index].layer != ACTIVE_LAYER)
 			{
-				this.ChangeObjectHierarchyLayer(this.m1x3Tiles[num1].transform, ACTIVE_LAYER);
+				this.ChangeObjectHierarchyLayer(this.m1x3Tiles[index].transform, ACTIVE_LAYER);
 				counter--;
-				GameObject item = this.m1x3Tiles[num1];
+				GameObject piece = this.m1x3Tiles[index];
 				// The cell is read from the parent's name: the first character is the row and the
 				// third is the column. Base objects must be named that way.
-				string name = item.transform.parent.gameObject.name;
-				int num2 = int.Parse(name.Substring(0, 1));
-				int num3 = int.Parse(name.Substring(2, 1));
+				string name = piece.transform.parent.gameObject.name;
+				int row = int.Parse(name.Substring(0, 1));
+				int column = int.Parse(name.Substring(2, 1));
 				// The neighbours one column ahead and one behind in the same row are hidden, so
 				// they do not overlap the 1x3 piece.
-				if (this.tileSlots_[num2, num3 + 1].mAssigned && this.tileSlots_[num2, num3 + 1].mObstacleGO.layer == ACTIVE_LAYER)
+				if (this.tileSlots_[row, column + 1].mAssigned && this.tileSlots_[row, column + 1].mObstacleGO.layer == ACTIVE_LAYER)
 				{
-					this.ChangeObjectHierarchyLayer(this.tileSlots_[num2, num3 + 1].mObstacleGO.transform, IGNORED_LAYER);
+					this.ChangeObjectHierarchyLayer(this.tileSlots_[row, column + 1].mObstacleGO.transform, IGNORED_LAYER);
 				}
-				if (this.tileSlots_[num2, num3 - 1].mAssigned && this.tileSlots_[num2, num3 - 1].mObstacleGO.layer == ACTIVE_LAYER)
+				if (this.tileSlots_[row, column - 1].mAssigned && this.tileSlots_[row, column - 1].mObstacleGO.layer == ACTIVE_LAYER)
 				{
-					this.ChangeObjectHierarchyLayer(this.tileSlots_[num2, num3 - 1].mObstacleGO.transform, IGNORED_LAYER);
+					this.ChangeObjectHierarchyLayer(this.tileSlots_[row, column - 1].mObstacleGO.transform, IGNORED_LAYER);
 				}
 			}
-			num++;
 		}
 	}
 
 	private void activate2x1(int counter)
 	{
-		int num = 0;
 		if (counter > this.m2x1Tiles.Count)
 		{
 			counter = this.m2x1Tiles.Count;
 		}
 		while (counter > 0)
 		{
-			int num1 = UnityEngine.Random.Range(0, this.m2x1Tiles.Count);
-			if (this.m2x1Tiles[num1].layer != ACTIVE_LAYER)
+			int index = UnityEngine.Random.Range(0, this.m2x1Tiles.Count);
+			if (this.m2x1Tiles[index].layer != ACTIVE_LAYER)
 			{
-				this.ChangeObjectHierarchyLayer(this.m2x1Tiles[num1].transform, ACTIVE_LAYER);
+				this.ChangeObjectHierarchyLayer(this.m2x1Tiles[index].transform, ACTIVE_LAYER);
 				counter--;
-				GameObject item = this.m2x1Tiles[num1];
-				string name = item.transform.parent.gameObject.name;
-				int num2 = int.Parse(name.Substring(0, 1));
-				int num3 = int.Parse(name.Substring(2, 1));
+				GameObject piece = this.m2x1Tiles[index];
+				string name = piece.transform.parent.gameObject.name;
+				int row = int.Parse(name.Substring(0, 1));
+				int column = int.Parse(name.Substring(2, 1));
 				// A positive z means the piece was not mirrored and reaches into the row above
 				// (row - 1). A mirrored piece reaches into row + 1.
-				if (item.transform.localScale.z >= 0f)
+				if (piece.transform.localScale.z >= 0f)
 				{
-					if (this.tileSlots_[num2 - 1, num3].mAssigned && this.tileSlots_[num2 - 1, num3].mObstacleGO.layer == ACTIVE_LAYER)
+					if (this.tileSlots_[row - 1, column].mAssigned && this.tileSlots_[row - 1, column].mObstacleGO.layer == ACTIVE_LAYER)
 					{
-						this.ChangeObjectHierarchyLayer(this.tileSlots_[num2 - 1, num3].mObstacleGO.transform, IGNORED_LAYER);
+						this.ChangeObjectHierarchyLayer(this.tileSlots_[row - 1, column].mObstacleGO.transform, IGNORED_LAYER);
 					}
 				}
-				else if (this.tileSlots_[num2 + 1, num3].mAssigned && this.tileSlots_[num2 + 1, num3].mObstacleGO.layer == ACTIVE_LAYER)
+				else if (this.tileSlots_[row + 1, column].mAssigned && this.tileSlots_[row + 1, column].mObstacleGO.layer == ACTIVE_LAYER)
 				{
-					this.ChangeObjectHierarchyLayer(this.tileSlots_[num2 + 1, num3].mObstacleGO.transform, IGNORED_LAYER);
+					this.ChangeObjectHierarchyLayer(this.tileSlots_[row + 1, column].mObstacleGO.transform, IGNORED_LAYER);
 				}
 			}
-			num++;
 		}
 	}
 
 	private void activate2x3(int counter)
 	{
-		int num = 0;
 		if (counter > this.m2x3Tiles.Count)
 		{
 			counter = this.m2x3Tiles.Count;
 		}
 		while (counter > 0)
 		{
-			int num1 = UnityEngine.Random.Range(0, this.m2x3Tiles.Count);
-			if (this.m2x3Tiles[num1].layer != ACTIVE_LAYER)
+			int index = UnityEngine.Random.Range(0, this.m2x3Tiles.Count);
+			if (this.m2x3Tiles[index].layer != ACTIVE_LAYER)
 			{
-				GameObject item = this.m2x3Tiles[num1];
-				string name = item.transform.parent.gameObject.name;
-				int num2 = int.Parse(name.Substring(0, 1));
-				int num3 = int.Parse(name.Substring(2, 1));
+				GameObject piece = this.m2x3Tiles[index];
+				string name = piece.transform.parent.gameObject.name;
+				int row = int.Parse(name.Substring(0, 1));
+				int column = int.Parse(name.Substring(2, 1));
 				// The piece's own row and row 1 (rows 0 and 1 from row 0, rows 1 and 2 from row 2),
 				// across its column and both neighbours, are cleared before it is shown.
-				for (int i = Math.Min(num2, 1); i <= Math.Max(num2, 1); i++)
+				for (int i = Math.Min(row, 1); i <= Math.Max(row, 1); i++)
 				{
-					if (this.tileSlots_[i, num3 + 1].mAssigned && this.tileSlots_[i, num3 + 1].mObstacleGO.layer == ACTIVE_LAYER)
+					if (this.tileSlots_[i, column + 1].mAssigned && this.tileSlots_[i, column + 1].mObstacleGO.layer == ACTIVE_LAYER)
 					{
-						this.ChangeObjectHierarchyLayer(this.tileSlots_[i, num3 + 1].mObstacleGO.transform, IGNORED_LAYER);
+						this.ChangeObjectHierarchyLayer(this.tileSlots_[i, column + 1].mObstacleGO.transform, IGNORED_LAYER);
 					}
-					if (this.tileSlots_[i, num3].mAssigned && this.tileSlots_[i, num3].mObstacleGO.layer == ACTIVE_LAYER)
+					if (this.tileSlots_[i, column].mAssigned && this.tileSlots_[i, column].mObstacleGO.layer == ACTIVE_LAYER)
 					{
-						this.ChangeObjectHierarchyLayer(this.tileSlots_[i, num3].mObstacleGO.transform, IGNORED_LAYER);
+						this.ChangeObjectHierarchyLayer(this.tileSlots_[i, column].mObstacleGO.transform, IGNORED_LAYER);
 					}
-					if (this.tileSlots_[i, num3 - 1].mAssigned && this.tileSlots_[i, num3 - 1].mObstacleGO.layer == ACTIVE_LAYER)
+					if (this.tileSlots_[i, column - 1].mAssigned && this.tileSlots_[i, column - 1].mObstacleGO.layer == ACTIVE_LAYER)
 					{
-						this.ChangeObjectHierarchyLayer(this.tileSlots_[i, num3 - 1].mObstacleGO.transform, IGNORED_LAYER);
+						this.ChangeObjectHierarchyLayer(this.tileSlots_[i, column - 1].mObstacleGO.transform, IGNORED_LAYER);
 					}
 				}
-				this.ChangeObjectHierarchyLayer(this.m2x3Tiles[num1].transform, ACTIVE_LAYER);
+				this.ChangeObjectHierarchyLayer(this.m2x3Tiles[index].transform, ACTIVE_LAYER);
 				counter--;
 			}
-			num++;
 		}
 	}
 
 	private void activate3x1(int counter)
 	{
-		int num = 0;
 		if (counter > this.m3x1Tiles.Count)
 		{
 			counter = this.m3x1Tiles.Count;
 		}
 		while (counter > 0)
 		{
-			int num1 = UnityEngine.Random.Range(0, this.m3x1Tiles.Count);
-			if (this.m3x1Tiles[num1].layer != ACTIVE_LAYER)
+			int index = UnityEngine.Random.Range(0, this.m3x1Tiles.Count);
+			if (this.m3x1Tiles[index].layer != ACTIVE_LAYER)
 			{
-				this.ChangeObjectHierarchyLayer(this.m3x1Tiles[num1].transform, ACTIVE_LAYER);
+				this.ChangeObjectHierarchyLayer(this.m3x1Tiles[index].transform, ACTIVE_LAYER);
 				counter--;
-				GameObject item = this.m3x1Tiles[num1];
-				string name = item.transform.parent.gameObject.name;
+				GameObject piece = this.m3x1Tiles[index];
+				string name = piece.transform.parent.gameObject.name;
 				// 3x1 pieces are always placed in row 1, so only the column is read from the name.
 				// Rows 0 and 2 in that column are hidden.
-				int num2 = 1;
-				int num3 = int.Parse(name.Substring(2, 1));
-				if (this.tileSlots_[num2 + 1, num3].mAssigned && this.tileSlots_[num2 + 1, num3].mObstacleGO.layer == ACTIVE_LAYER)
+				int row = 1;
+				int column = int.Parse(name.Substring(2, 1));
+				if (this.tileSlots_[row + 1, column].mAssigned && this.tileSlots_[row + 1, column].mObstacleGO.layer == ACTIVE_LAYER)
 				{
-					this.ChangeObjectHierarchyLayer(this.tileSlots_[num2 + 1, num3].mObstacleGO.transform, IGNORED_LAYER);
+					this.ChangeObjectHierarchyLayer(this.tileSlots_[row + 1, column].mObstacleGO.transform, IGNORED_LAYER);
 				}
-				if (this.tileSlots_[num2 - 1, num3].mAssigned && this.tileSlots_[num2 - 1, num3].mObstacleGO.layer == ACTIVE_LAYER)
+				if (this.tileSlots_[row - 1, column].mAssigned && this.tileSlots_[row - 1, column].mObstacleGO.layer == ACTIVE_LAYER)
 				{
-					this.ChangeObjectHierarchyLayer(this.tileSlots_[num2 - 1, num3].mObstacleGO.transform, IGNORED_LAYER);
+					this.ChangeObjectHierarchyLayer(this.tileSlots_[row - 1, column].mObstacleGO.transform, IGNORED_LAYER);
 				}
 			}
-			num++;
 		}
 	}
 
@@ -1036,16 +1024,14 @@ public class RingTileManager2 : MonoBehaviour
 
 	private void activateTron1x1(int counter)
 	{
-		int num = 0;
 		while (counter > 0)
 		{
-			int num1 = UnityEngine.Random.Range(0, this.mTronTiles.Count);
-			if (this.mTronTiles[num1].layer != ACTIVE_LAYER)
+			int index = UnityEngine.Random.Range(0, this.mTronTiles.Count);
+			if (this.mTronTiles[index].layer != ACTIVE_LAYER)
 			{
-				this.ChangeObjectHierarchyLayer(this.mTronTiles[num1].transform, ACTIVE_LAYER);
+				this.ChangeObjectHierarchyLayer(this.mTronTiles[index].transform, ACTIVE_LAYER);
 				counter--;
 			}
-			num++;
 		}
 	}
 

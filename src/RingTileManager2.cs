@@ -82,9 +82,9 @@ public class RingTileManager2 : MonoBehaviour
 
 	public List<GameObject> mTronTiles = new List<GameObject>();
 
-	private RingTileManager2.TileSlot[,] tileSlots_ = new RingTileManager2.TileSlot[3, 6];
+	private TileSlot[,] tileSlots_ = new TileSlot[3, 6];
 
-	private RingTileManager2.TileSlot[,] tronTileSlots_ = new RingTileManager2.TileSlot[3, 6];
+	private TileSlot[,] tronTileSlots_ = new TileSlot[3, 6];
 
 	public int mRingTileNumber;
 
@@ -147,13 +147,13 @@ public class RingTileManager2 : MonoBehaviour
 				// Each cell gets its own slot in both grids, sharing the same base object.
 				// mTileSlots must hold at least 18 entries in row-major order: row i, column j is
 				// entry i * 6 + j.
-				RingTileManager2.TileSlot tileSlot = new RingTileManager2.TileSlot()
+				TileSlot tileSlot = new TileSlot()
 				{
 					mBaseGO = this.mTileSlots[i * 6 + j],
 					mAssigned = false
 				};
 				this.tileSlots_[i, j] = tileSlot;
-				tileSlot = new RingTileManager2.TileSlot()
+				tileSlot = new TileSlot()
 				{
 					mBaseGO = this.mTileSlots[i * 6 + j],
 					mAssigned = false
@@ -249,7 +249,7 @@ public class RingTileManager2 : MonoBehaviour
 		{
 			// Only rows 0 or 1 are drawn here, and PickFromList turns row 1 into row 2. A 2x3
 			// piece therefore sits in row 0 or row 2, in column 2 or 3.
-			if (this.PickFromList(this.m2x3Tiles, UnityEngine.Random.Range(0, 2), UnityEngine.Random.Range(2, 4), RingTileManager2.ObstacleDimension.TWO_BY_THREE))
+			if (this.PickFromList(this.m2x3Tiles, UnityEngine.Random.Range(0, 2), UnityEngine.Random.Range(2, 4), ObstacleDimension.TWO_BY_THREE))
 			{
 				placed++;
 			}
@@ -263,11 +263,11 @@ public class RingTileManager2 : MonoBehaviour
 		// reached before a pass that placed two.
 		while (placed < 2)
 		{
-			if (this.PickFromList(this.m3x1Tiles, 1, UnityEngine.Random.Range(1, 3), RingTileManager2.ObstacleDimension.THREE_BY_ONE))
+			if (this.PickFromList(this.m3x1Tiles, 1, UnityEngine.Random.Range(1, 3), ObstacleDimension.THREE_BY_ONE))
 			{
 				placed++;
 			}
-			if (this.PickFromList(this.m3x1Tiles, 1, UnityEngine.Random.Range(3, 5), RingTileManager2.ObstacleDimension.THREE_BY_ONE))
+			if (this.PickFromList(this.m3x1Tiles, 1, UnityEngine.Random.Range(3, 5), ObstacleDimension.THREE_BY_ONE))
 			{
 				placed++;
 			}
@@ -276,11 +276,11 @@ public class RingTileManager2 : MonoBehaviour
 		placed = 0;
 		while (placed < 2)
 		{
-			if (this.PickFromList(this.m1x3Tiles, UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(1, 3), RingTileManager2.ObstacleDimension.ONE_BY_THREE))
+			if (this.PickFromList(this.m1x3Tiles, UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(1, 3), ObstacleDimension.ONE_BY_THREE))
 			{
 				placed++;
 			}
-			if (this.PickFromList(this.m1x3Tiles, UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(3, 5), RingTileManager2.ObstacleDimension.ONE_BY_THREE))
+			if (this.PickFromList(this.m1x3Tiles, UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(3, 5), ObstacleDimension.ONE_BY_THREE))
 			{
 				placed++;
 			}
@@ -289,15 +289,15 @@ public class RingTileManager2 : MonoBehaviour
 		placed = 0;
 		while (placed < 3)
 		{
-			if (this.PickFromList(this.m2x1Tiles, UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(0, 2), RingTileManager2.ObstacleDimension.TWO_BY_ONE))
+			if (this.PickFromList(this.m2x1Tiles, UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(0, 2), ObstacleDimension.TWO_BY_ONE))
 			{
 				placed++;
 			}
-			if (this.PickFromList(this.m2x1Tiles, UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(2, 4), RingTileManager2.ObstacleDimension.TWO_BY_ONE))
+			if (this.PickFromList(this.m2x1Tiles, UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(2, 4), ObstacleDimension.TWO_BY_ONE))
 			{
 				placed++;
 			}
-			if (this.PickFromList(this.m2x1Tiles, UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(4, 6), RingTileManager2.ObstacleDimension.TWO_BY_ONE))
+			if (this.PickFromList(this.m2x1Tiles, UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(4, 6), ObstacleDimension.TWO_BY_ONE))
 			{
 				placed++;
 			}
@@ -306,11 +306,11 @@ public class RingTileManager2 : MonoBehaviour
 		placed = 0;
 		while (placed < 6)
 		{
-			if (this.PickFromList(this.m1x1Tiles, UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(0, 3), RingTileManager2.ObstacleDimension.ONE_BY_ONE))
+			if (this.PickFromList(this.m1x1Tiles, UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(0, 3), ObstacleDimension.ONE_BY_ONE))
 			{
 				placed++;
 			}
-			if (this.PickFromList(this.m1x1Tiles, UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(3, 6), RingTileManager2.ObstacleDimension.ONE_BY_ONE))
+			if (this.PickFromList(this.m1x1Tiles, UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(3, 6), ObstacleDimension.ONE_BY_ONE))
 			{
 				placed++;
 			}
@@ -322,32 +322,32 @@ public class RingTileManager2 : MonoBehaviour
 		{
 			for (int k = 0; k < 6; k++)
 			{
-				RingTileManager2.TileSlot tileSlot = this.tileSlots_[j, k];
+				TileSlot tileSlot = this.tileSlots_[j, k];
 				if (tileSlot.mAssigned)
 				{
 					switch (tileSlot.dimension)
 					{
-						case RingTileManager2.ObstacleDimension.ONE_BY_ONE:
+						case ObstacleDimension.ONE_BY_ONE:
 						{
 							this.m1x1Tiles.Add(tileSlot.mObstacleGO);
 							break;
 						}
-						case RingTileManager2.ObstacleDimension.TWO_BY_ONE:
+						case ObstacleDimension.TWO_BY_ONE:
 						{
 							this.m2x1Tiles.Add(tileSlot.mObstacleGO);
 							break;
 						}
-						case RingTileManager2.ObstacleDimension.THREE_BY_ONE:
+						case ObstacleDimension.THREE_BY_ONE:
 						{
 							this.m3x1Tiles.Add(tileSlot.mObstacleGO);
 							break;
 						}
-						case RingTileManager2.ObstacleDimension.ONE_BY_THREE:
+						case ObstacleDimension.ONE_BY_THREE:
 						{
 							this.m1x3Tiles.Add(tileSlot.mObstacleGO);
 							break;
 						}
-						case RingTileManager2.ObstacleDimension.TWO_BY_THREE:
+						case ObstacleDimension.TWO_BY_THREE:
 						{
 							this.m2x3Tiles.Add(tileSlot.mObstacleGO);
 							break;
@@ -359,21 +359,21 @@ public class RingTileManager2 : MonoBehaviour
 		// The tron pieces use their own grid, so they never compete with obstacles for a cell.
 		// Each pick runs only if the one before it succeeded. Range(0, 1) always gives 0 and
 		// Range(2, 3) always gives 2.
-		if (this.PickFromList(this.mTronTiles, UnityEngine.Random.Range(0, 2), 0, RingTileManager2.ObstacleDimension.TRON_ONE_BY_ONE))
+		if (this.PickFromList(this.mTronTiles, UnityEngine.Random.Range(0, 2), 0, ObstacleDimension.TRON_ONE_BY_ONE))
 		{
-			if (this.PickFromList(this.mTronTiles, UnityEngine.Random.Range(2, 3), 0, RingTileManager2.ObstacleDimension.TRON_ONE_BY_ONE))
+			if (this.PickFromList(this.mTronTiles, UnityEngine.Random.Range(2, 3), 0, ObstacleDimension.TRON_ONE_BY_ONE))
 			{
-				if (this.PickFromList(this.mTronTiles, UnityEngine.Random.Range(0, 1), 2, RingTileManager2.ObstacleDimension.TRON_ONE_BY_ONE))
+				if (this.PickFromList(this.mTronTiles, UnityEngine.Random.Range(0, 1), 2, ObstacleDimension.TRON_ONE_BY_ONE))
 				{
-					if (this.PickFromList(this.mTronTiles, UnityEngine.Random.Range(1, 3), 2, RingTileManager2.ObstacleDimension.TRON_ONE_BY_ONE))
+					if (this.PickFromList(this.mTronTiles, UnityEngine.Random.Range(1, 3), 2, ObstacleDimension.TRON_ONE_BY_ONE))
 					{
-						if (this.PickFromList(this.mTronTiles, UnityEngine.Random.Range(0, 2), 3, RingTileManager2.ObstacleDimension.TRON_ONE_BY_ONE))
+						if (this.PickFromList(this.mTronTiles, UnityEngine.Random.Range(0, 2), 3, ObstacleDimension.TRON_ONE_BY_ONE))
 						{
-							if (this.PickFromList(this.mTronTiles, UnityEngine.Random.Range(2, 3), 3, RingTileManager2.ObstacleDimension.TRON_ONE_BY_ONE))
+							if (this.PickFromList(this.mTronTiles, UnityEngine.Random.Range(2, 3), 3, ObstacleDimension.TRON_ONE_BY_ONE))
 							{
-								if (this.PickFromList(this.mTronTiles, UnityEngine.Random.Range(0, 1), 5, RingTileManager2.ObstacleDimension.TRON_ONE_BY_ONE))
+								if (this.PickFromList(this.mTronTiles, UnityEngine.Random.Range(0, 1), 5, ObstacleDimension.TRON_ONE_BY_ONE))
 								{
-									if (this.PickFromList(this.mTronTiles, UnityEngine.Random.Range(1, 3), 5, RingTileManager2.ObstacleDimension.TRON_ONE_BY_ONE))
+									if (this.PickFromList(this.mTronTiles, UnityEngine.Random.Range(1, 3), 5, ObstacleDimension.TRON_ONE_BY_ONE))
 									{
 										// Leftover tron pieces are destroyed only when all eight
 										// picks succeed. Otherwise they stay in the list and can
@@ -397,12 +397,12 @@ public class RingTileManager2 : MonoBehaviour
 		{
 			for (int m = 0; m < 6; m++)
 			{
-				RingTileManager2.TileSlot tileSlot = this.tronTileSlots_[l, m];
+				TileSlot tileSlot = this.tronTileSlots_[l, m];
 				if (!tileSlot.mAssigned)
 				{
 					continue;
 				}
-				if (tileSlot.dimension == RingTileManager2.ObstacleDimension.TRON_ONE_BY_ONE)
+				if (tileSlot.dimension == ObstacleDimension.TRON_ONE_BY_ONE)
 				{
 					this.mTronTiles.Add(tileSlot.mObstacleGO);
 				}
@@ -508,15 +508,15 @@ public class RingTileManager2 : MonoBehaviour
 		this.changeTile(this.mStartLine);
 	}
 
-	private bool PickFromList(List<GameObject> fromList, int gridx, int gridy, RingTileManager2.ObstacleDimension dimension)
+	private bool PickFromList(List<GameObject> fromList, int gridx, int gridy, ObstacleDimension dimension)
 	{
-		if (dimension == RingTileManager2.ObstacleDimension.TWO_BY_THREE && gridx == 1)
+		if (dimension == ObstacleDimension.TWO_BY_THREE && gridx == 1)
 		{
 			gridx = 2;
 		}
-		RingTileManager2.TileSlot tileSlot = this.tileSlots_[gridx, gridy];
+		TileSlot tileSlot = this.tileSlots_[gridx, gridy];
 		// Tron pieces read and write tronTileSlots_, never tileSlots_.
-		if (dimension == RingTileManager2.ObstacleDimension.TRON_ONE_BY_ONE)
+		if (dimension == ObstacleDimension.TRON_ONE_BY_ONE)
 		{
 			tileSlot = this.tronTileSlots_[gridx, gridy];
 		}
@@ -582,7 +582,7 @@ public class RingTileManager2 : MonoBehaviour
 					child.localScale = scale;
 				}
 			}
-			if (dimension != RingTileManager2.ObstacleDimension.TRON_ONE_BY_ONE)
+			if (dimension != ObstacleDimension.TRON_ONE_BY_ONE)
 			{
 				// Write the modified copy back. Without this the slot would still read as
 				// unassigned and the same cell could be filled again.
@@ -1063,6 +1063,6 @@ public class RingTileManager2 : MonoBehaviour
 
 		public bool mTraversable;
 
-		public RingTileManager2.ObstacleDimension dimension;
+		public ObstacleDimension dimension;
 	}
 }

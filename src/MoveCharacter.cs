@@ -50,8 +50,8 @@ public class MoveCharacter : MonoBehaviour
 
     private float hitCounter_;
 
-    private bool past10km_;
-    private bool bannerCheck100m_;
+    private bool past5m_;
+    private bool bannerCheck70m_;
 
     private float restartCounter_;
 
@@ -84,7 +84,7 @@ public class MoveCharacter : MonoBehaviour
     private float fontSize_;
 
     public Texture2D mHudBackground;
-    public UnityEngine.GUISkin mHudSkin;
+    public GUISkin mHudSkin;
 
     public Text mHudScore;
     public Text mHudStars;
@@ -116,7 +116,7 @@ public class MoveCharacter : MonoBehaviour
     /// Used as the layer mask for the ground-height raycast, so only colliders on these layers
     /// count as ground.
     /// </summary>
-    private int obstacleLayer_ = 513;
+    private int groundLayerMask_ = 513;
 
     private bool right_ = false;
     private bool upwardBoost_ = false;
@@ -419,14 +419,13 @@ public class MoveCharacter : MonoBehaviour
                 float distanceMoved = (angle / 360.0f) * (80.0f * 20.0f);
                 anchor_ = pos;
 
-                RaycastHit hit1;
-                hit1 = new RaycastHit();
+                RaycastHit groundHit;
                 // Casts inward towards the axis to find the ground below. Height is the distance
                 // to the hit point. When nothing is hit, flying_ and the trick state keep their
                 // last values.
-                if (Physics.Raycast(transform.position, awayFromTheCenterVector_.normalized * -1, out hit1, 1000, obstacleLayer_))
+                if (Physics.Raycast(transform.position, awayFromTheCenterVector_.normalized * -1, out groundHit, 1000, groundLayerMask_))
                 {
-                    currentHeight_ = (transform.position - hit1.point).magnitude;
+                    currentHeight_ = (transform.position - groundHit.point).magnitude;
                     // More than 0.6 units above the ground counts as flying.
                     if (currentHeight_ > 0.6f)
                     {
@@ -517,23 +516,23 @@ public class MoveCharacter : MonoBehaviour
                     }
                     else if (airtime_ > 1)
                     {
-                        var randomText = Camera.main.WorldToScreenPoint(mAnimatedDude.transform.position);
-                        Vector2 airtimeTextPos = new Vector3(randomText.x + 500, randomText.y + 220);
+                        var dudeScreenPos = Camera.main.WorldToScreenPoint(mAnimatedDude.transform.position);
+                        Vector2 airtimeTextPos = new Vector2(dudeScreenPos.x + 500, dudeScreenPos.y + 220);
 
                         airtimeRT_.anchoredPosition = airtimeTextPos;
                     }
                 }
 
                 // In flight, the same distance counts both as travelled and as airtime.
-                if (flying_ && past10km_)
+                if (flying_ && past5m_)
                 {
                     metersTravelled_ += distanceMoved;
                     airtime_ += distanceMoved;
 
                     airtimeCooldown_ = 0;
 
-                    var randomText = Camera.main.WorldToScreenPoint(mAnimatedDude.transform.position);
-                    Vector2 airtimeTextPos = new Vector3(randomText.x + 500, randomText.y + 220);
+                    var dudeScreenPos = Camera.main.WorldToScreenPoint(mAnimatedDude.transform.position);
+                    Vector2 airtimeTextPos = new Vector2(dudeScreenPos.x + 500, dudeScreenPos.y + 220);
 
                     airtimeRT_.anchoredPosition = airtimeTextPos;
                     airtimeRT_.GetComponentInChildren<Text>().text = ((int)airtime_).ToString();
@@ -558,14 +557,14 @@ public class MoveCharacter : MonoBehaviour
 
                 // Crash checks, airtime and top-speed tracking all wait until more than 5 m have
                 // been covered. This keeps the standing start from counting as a crash.
-                if (past10km_ == false && metersTravelled_ > 5)
+                if (past5m_ == false && metersTravelled_ > 5)
                 {
-                    past10km_ = true;
+                    past5m_ = true;
                 }
 
-                if (bannerCheck100m_ == false && metersTravelled_ > 70)
+                if (bannerCheck70m_ == false && metersTravelled_ > 70)
                 {
-                    bannerCheck100m_ = true;
+                    bannerCheck70m_ = true;
                 }
 
                 // Maximum speed is handled by maxSpeedStart_ variable.
@@ -879,7 +878,7 @@ public class MoveCharacter : MonoBehaviour
                 Time.timeScale = 1.5f;
             }
 
-            if (past10km_)
+            if (past5m_)
             {
                 if (transform.GetComponent<Rigidbody>().velocity.magnitude > topSpeed_)
                 {
@@ -907,9 +906,9 @@ public class MoveCharacter : MonoBehaviour
             {    
                 // Start - Side on side collisions!!
                 if (transform.position.z > LEFT_RIGHT_LEVEL_BOUNDARY || transform.position.z < -LEFT_RIGHT_LEVEL_BOUNDARY ||
-                    past10km_ && (previousVelocity_ - 10 > combinedVelocity.magnitude && hitCounter_ > 0) ||
-                    past10km_ && (transform.GetComponent<Rigidbody>().velocity.magnitude < minSpeed_ && hitCounter_ > 0) ||
-                    past10km_ && combinedVelocity.magnitude < 1)
+                    past5m_ && (previousVelocity_ - 10 > combinedVelocity.magnitude && hitCounter_ > 0) ||
+                    past5m_ && (transform.GetComponent<Rigidbody>().velocity.magnitude < minSpeed_ && hitCounter_ > 0) ||
+                    past5m_ && combinedVelocity.magnitude < 1)
                 {
                     // Must come before StopAllCoroutines. The coroutine places the screenshot
                     // camera at once and is only stopped at its wait.
@@ -925,7 +924,7 @@ public class MoveCharacter : MonoBehaviour
                         Debug.Log("Condition 2");
                     }
                 
-                    if (combinedVelocity.magnitude < 1 && past10km_ == true)
+                    if (combinedVelocity.magnitude < 1 && past5m_ == true)
                     {
                         Debug.Log("Condition 3");
                     }

@@ -53,8 +53,7 @@ public class Collectible : MonoBehaviour {
 		
 		gameObject.layer = 10;
 		
-		// Waits COLLECTION_RADIUS seconds, which is half a second.
-		yield return new WaitForSeconds(COLLECTION_RADIUS);
+		yield return new WaitForSeconds(0.5f);
 		
 		gameObject.layer = ACTIVE_LAYER;
 

@@ -613,7 +613,7 @@ public class GameManager2 : MonoBehaviour {
 		
 		SpriteToolBox.FadeInSprite(mBackgroundImage, 2.0f);
 		
-		SpriteToolBox.ScaleSprite(mSkiing, 1.0f, SWITCH_BUTTON_UPTIME);
+		SpriteToolBox.ScaleSprite(mSkiing, 1.0f, 10.0f);
 		Text skiingVal = mSkiing.GetComponentInChildren<Text>();
 		skiingVal.text = "0";
 		yield return new WaitForSeconds(0.1f);
@@ -749,7 +749,7 @@ public class GameManager2 : MonoBehaviour {
 		SpriteToolBox.FadeOutSprite(mPlayButonEndStats, 2.0f);
 		SpriteToolBox.MoveSprite(mPlayButonEndStats, 760.0f, -1500.0f, 2.0f);
 		
-		SpriteToolBox.ScaleSprite(mSkiing, 0.0f, SWITCH_BUTTON_UPTIME);
+		SpriteToolBox.ScaleSprite(mSkiing, 0.0f, 10.0f);
 		SpriteToolBox.MoveSprite(mCurrentQuestsList, -600.0f, mCurrentQuestsList.GetComponent<RectTransform>().anchoredPosition.y, 6.0f);
 		SpriteToolBox.MoveSprite(mTwitterPhotoFrameEndStats, mTwitterPhotoFrameEndStats.GetComponent<RectTransform>().anchoredPosition.x, 1500.0f, 4.0f);
 		
@@ -860,7 +860,7 @@ public class GameManager2 : MonoBehaviour {
 		SpriteToolBox.FadeOutSprite(mPlayButonEndStats, 2.0f);
 		SpriteToolBox.MoveSprite(mPlayButonEndStats, 760.0f, -1500.0f, 2.0f);
 		
-		SpriteToolBox.ScaleSprite(mSkiing, 0.0f, SWITCH_BUTTON_UPTIME);
+		SpriteToolBox.ScaleSprite(mSkiing, 0.0f, 10.0f);
 		SpriteToolBox.MoveSprite(mCurrentQuestsList, -600.0f, mCurrentQuestsList.GetComponent<RectTransform>().anchoredPosition.y, 6.0f);
 		SpriteToolBox.MoveSprite(mTwitterPhotoFrameEndStats, mTwitterPhotoFrameEndStats.GetComponent<RectTransform>().anchoredPosition.x, 1500.0f, 4.0f);
 		

@@ -203,8 +203,6 @@ public class GameManager : MonoBehaviour {
 		startButtonOpacity_ = 0f;
 		RestartGame();
 		
-		bool allReloaded = false;
-		
 		mReloadCounter = 0;
 		
 		// Cover and shadow fade at the same rate of two per second.

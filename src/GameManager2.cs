@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine.UI;
 
 public class GameManager2 : MonoBehaviour {
@@ -123,7 +124,7 @@ public class GameManager2 : MonoBehaviour {
 	
 	public Sprite mQuestSprite;
 	public Sprite mQuestCompleteSprite;
-	private System.Collections.Generic.List<object>  quests_ = new System.Collections.Generic.List<object>();
+	private List<object> quests_ = new List<object>();
 	public float bearySpeachCooldown_ = 0.0f;
 
 	//MAIN MENU
@@ -154,7 +155,7 @@ public class GameManager2 : MonoBehaviour {
 	private bool menuLoaded_;
 	private bool endScreenLoaded_;
 	// Use this for initialization
-	System.Collections.IEnumerator Start () {
+	IEnumerator Start () {
 		mc_ = transform.GetComponentInChildren<MusicController>();
 
 		if(mOptionMusic.GetComponent<OptionsPreferenceItem>().mPreferenceOn)
@@ -197,14 +198,14 @@ public class GameManager2 : MonoBehaviour {
 		
 	}
 	
-	System.Collections.IEnumerator fromLoaderToGameManager(){
+	IEnumerator fromLoaderToGameManager(){
 
 		mMainMenuCanvas.layer = UI_LAYER;
 
 		// RestartGame indexes ringTiles_, so it must wait until generation has finished.
 		while(!rwg_.mDoneGenerating)
 			yield return null;
-		statsIncrementer_ = -0.0f;
+		statsIncrementer_ = 0.0f;
 		
 		RestartGame();
 
@@ -474,7 +475,7 @@ public class GameManager2 : MonoBehaviour {
 		
 	}
 
-	System.Collections.IEnumerator GUItoGame()
+	IEnumerator GUItoGame()
 	{
 		mHUDCanvas.layer = UI_LAYER;
 
@@ -512,7 +513,7 @@ public class GameManager2 : MonoBehaviour {
 
 	}
 
-	public System.Collections.IEnumerator LoaderToBearyCottage(bool withReload)
+	public IEnumerator LoaderToBearyCottage(bool withReload)
 	{
 		SpriteToolBox.instance.StopAllCoroutines();
 		
@@ -532,7 +533,7 @@ public class GameManager2 : MonoBehaviour {
 		if(withReload)
 		{
 			
-			statsIncrementer_ = -0.0f;
+			statsIncrementer_ = 0.0f;
 			RestartGame();
 			yield return new WaitForSeconds(1);
 			
@@ -569,7 +570,7 @@ public class GameManager2 : MonoBehaviour {
 
 		yield return null;
 	}
-	System.Collections.IEnumerator GUItoEndStats()
+	IEnumerator GUItoEndStats()
 	{
 		mGlobalCanvas.layer = UI_LAYER;
 
@@ -600,7 +601,7 @@ public class GameManager2 : MonoBehaviour {
 		mEndStatsCanvas.gameObject.layer = UI_LAYER;
 		menuLoaded_ = false;
 
-		statsIncrementer_ = -0.0f;
+		statsIncrementer_ = 0.0f;
 
 
 
@@ -735,7 +736,7 @@ public class GameManager2 : MonoBehaviour {
 		SpriteToolBox.FadeInSprite(mPlayButonEndStats, 2.0f);
 		SpriteToolBox.MoveSprite(mPlayButonEndStats, 760.0f, -270.0f, 2.0f);
 	}
-	public System.Collections.IEnumerator EndStatstoBearyCottage()
+	public IEnumerator EndStatstoBearyCottage()
 	{
 		SpriteToolBox.instance.StopAllCoroutines();
 		
@@ -783,7 +784,6 @@ public class GameManager2 : MonoBehaviour {
 			if(SoundManager.instance != null)
 				SoundManager.instance.PlayThanks();
 			
-			Vector3 up = new Vector3 (1.0f,1.0f,1.0f);
 			float scale = mItemToScale.transform.localScale.x;
 			// The item overshoots toward 1.4 until it passes 1.2, then eases toward 0.9 until it
 			// reaches 1. The last step snaps it to exactly 1. The step is tied to deltaTime, so
@@ -847,7 +847,7 @@ public class GameManager2 : MonoBehaviour {
 		GoogleAnalytics.Client.SendScreenHit("Menu");
 		endScreenLoaded_ = true;
 	}
-	public System.Collections.IEnumerator EndStatstoGame()
+	public IEnumerator EndStatstoGame()
 	{
 		SpriteToolBox.instance.StopAllCoroutines();
 		
@@ -892,7 +892,6 @@ public class GameManager2 : MonoBehaviour {
 			if(SoundManager.instance != null)
 				SoundManager.instance.PlayThanks();
 			
-			Vector3 up = new Vector3 (1.0f,1.0f,1.0f);
 			float scale = mItemToScale.transform.localScale.x;
 			while(mItemToScale.transform.localScale.x < 1.2)
 			{		
@@ -1034,7 +1033,7 @@ public class GameManager2 : MonoBehaviour {
 	/// The pause canvas stays visible for 0.1 s so the hide animations can begin before it
 	/// disappears.
 	/// </summary>
-	System.Collections.IEnumerator hidePauseUI(){
+	IEnumerator hidePauseUI(){
 		yield return new WaitForSeconds(0.1f);
 		
 		mPauseCanvas.layer = HIDDEN_UI_LAYER;

@@ -139,7 +139,7 @@ public class BearyItemsController : MonoBehaviour {
 			if((long)itemData["itemType"] == (int)itemName.BEARY_SUNGLASSES) //special case to start off simple for new players
 			{
 				// Compared as text because "completed" is a long after loading but an int after
-				// line 471 or 484 sets it.
+				// this method sets it.
 				if(itemData["completed"].ToString() == "0")
 				{
 					// Each completion is saved at once, so progress survives quitting mid-run.

@@ -8,21 +8,21 @@ using System.Collections;
 public class GridObjectFlicker : MonoBehaviour {
   const int ACTIVE_LAYER = 9;
 
-  float FLICKER_ON_PROXIMITY = 50f;
+  float flickerOnProximity_ = 50f;
 
   bool visible_;
   MeshRenderer mr_;
 
   void Start() {
     // Integer Random.Range gives a whole number from 40 to 59; 60 is excluded.
-    FLICKER_ON_PROXIMITY = Random.Range(40, 60);
+    flickerOnProximity_ = Random.Range(40, 60);
     mr_ = GetComponent<MeshRenderer>();
   }
 
   void Update () {
     if(gameObject.layer == ACTIVE_LAYER) {
       // check for flicker on
-	    if((transform.position - Camera.main.transform.position).magnitude < FLICKER_ON_PROXIMITY &&
+	    if((transform.position - Camera.main.transform.position).magnitude < flickerOnProximity_ &&
           !visible_) {
         // Flag first, so later frames inside the radius start no second coroutine.
         visible_ = true;

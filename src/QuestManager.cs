@@ -252,15 +252,14 @@ public class QuestManager : MonoBehaviour
     {
         foreach (QuestItem quest in incompleteQuests_)
         {
-            // Despite the name, true means no category clash, so the quest can be added.
-            bool dupe = true;
+            bool categoryFree = true;
             foreach (QuestItem curQuest in currentQuests_)
             {
                 if (curQuest.category == quest.category)
-                    dupe = false;
+                    categoryFree = false;
             }
 
-            if (dupe)
+            if (categoryFree)
             {
                 quest.questBoxGO = (GameObject)Instantiate(mQuestBoxPrefab, Vector3.zero, Quaternion.identity);
                 quest.questBoxGO.GetComponentInChildren<Text>().text = quest.desc;

@@ -371,8 +371,8 @@ public class GameManager : MonoBehaviour {
 		// Recalculate shadow box
 		shadowPanel_ = new Rect(0,
 		                      0,
-		                      (float) Screen.width,
-		                      (float) Screen.height);
+		                      Screen.width,
+		                      Screen.height);
 		
 		
 		

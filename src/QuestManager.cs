@@ -52,7 +52,7 @@ public class QuestManager : MonoBehaviour
             QuestItem questItem = new QuestItem();
 
             if (quest["category"] != null)
-                questItem.category = (QuestCategory)(int)((long)quest["category"]);
+                questItem.category = (QuestCategory)(long)quest["category"];
 
             questItem.desc = (string)quest["text"];
             questItem.value = (int)((long)quest["value"]);

@@ -84,7 +84,7 @@ public class RingTileManager : MonoBehaviour
         {
             // Integer division: segments 0 to 99 wait 0 seconds, 100 to 199 wait 1. Segments that
             // resume in the same frame then wait for the segment before to have a tile.
-            yield return new WaitForSeconds((float)(mRingTileNumber / 100));
+            yield return new WaitForSeconds(mRingTileNumber / 100);
             while (mRingTileBefore.GetComponent<RingTileManager>().mCurrentTile == null)
             {
                 yield return null;

@@ -147,18 +147,16 @@ public class RingTileManager2 : MonoBehaviour
 				// Each cell gets its own slot in both grids, sharing the same base object.
 				// mTileSlots must hold at least 18 entries in row-major order: row i, column j is
 				// entry i * 6 + j.
-				TileSlot tileSlot = new TileSlot()
+				this.tileSlots_[i, j] = new TileSlot()
 				{
 					mBaseGO = this.mTileSlots[i * 6 + j],
 					mAssigned = false
 				};
-				this.tileSlots_[i, j] = tileSlot;
-				tileSlot = new TileSlot()
+				this.tronTileSlots_[i, j] = new TileSlot()
 				{
 					mBaseGO = this.mTileSlots[i * 6 + j],
 					mAssigned = false
 				};
-				this.tronTileSlots_[i, j] = tileSlot;
 			}
 		}
 		this.generateTile();
@@ -318,11 +316,11 @@ public class RingTileManager2 : MonoBehaviour
 		this.ClearRemainder(this.m1x1Tiles);
 		// The lists are empty here. Refill each one with exactly the pieces that were placed, so
 		// the activate methods only pick from objects that sit in a grid cell.
-		for (int j = 0; j < 3; j++)
+		for (int i = 0; i < 3; i++)
 		{
-			for (int k = 0; k < 6; k++)
+			for (int j = 0; j < 6; j++)
 			{
-				TileSlot tileSlot = this.tileSlots_[j, k];
+				TileSlot tileSlot = this.tileSlots_[i, j];
 				if (tileSlot.mAssigned)
 				{
 					switch (tileSlot.dimension)
@@ -393,11 +391,11 @@ public class RingTileManager2 : MonoBehaviour
 		this.hideTile();
 		// Refill mTronTiles from the tron grid. When ClearRemainder ran, this holds only the
 		// placed pieces. When it did not, placed pieces can appear in the list twice.
-		for (int l = 0; l < 3; l++)
+		for (int i = 0; i < 3; i++)
 		{
-			for (int m = 0; m < 6; m++)
+			for (int j = 0; j < 6; j++)
 			{
-				TileSlot tileSlot = this.tronTileSlots_[l, m];
+				TileSlot tileSlot = this.tronTileSlots_[i, j];
 				if (!tileSlot.mAssigned)
 				{
 					continue;
